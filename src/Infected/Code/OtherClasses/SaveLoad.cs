@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+
+namespace Infected
+{
+    [Serializable]
+    public struct SaveGameData
+    {
+        public List<string> abilities;
+    }
+}

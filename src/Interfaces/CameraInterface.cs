@@ -1,0 +1,7 @@
+namespace Infected
+{
+    interface CameraInterface
+    {
+        Camera GetCamera { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Infected
+{
+    public interface CollisionDetectionInterface
+    {
+        CollisionDetection GetCollisionDetection
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Infected
+{
+    interface PlayerManagerInterface
+    {
+        PlayerManager GetPlayerManager { get; }
+        List<Player> GetPlayers { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Infected
+{
+    interface SoundInterface
+    {
+        Sounds GetSounds { get; }
+    }
+}
