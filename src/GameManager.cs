@@ -1289,7 +1289,7 @@ namespace Infected
             if (collisionDetection.gameOver)
             {
 
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 for (int i = 0; i < enemyManagerInterface.GetEnemyBacList.Count; i++)
                 {
                     if (enemyManagerInterface.GetEnemyBacList[i].infected)
@@ -1329,12 +1329,12 @@ namespace Infected
 
             if (collisionDetection.gameWon)
             {
-                spriteBatch.Begin(SpriteBlendMode.Additive);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
                 spriteBatch.Draw(youWonTex, youWonRect, Color.White);
                 spriteBatch.End();
             }
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             DrawNewGui();
             IsPlayerOutside();
             IsSecQuestItemOutside();
@@ -1623,7 +1623,7 @@ namespace Infected
                 }
             }
             spriteBatch.End();
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             #region Draw Feedback Bubbles
             for (int i = 0; i < dingBubbleList.Count; i++)
@@ -1969,9 +1969,8 @@ namespace Infected
 
             spriteBatch.End();
 
-            game.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            game.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            game.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            game.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            game.GraphicsDevice.BlendState = BlendState.Opaque;
         }
 
         public void DrawNewGui()

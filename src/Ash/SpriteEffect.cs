@@ -304,7 +304,7 @@ namespace Infected
             //
             // Draw partics ElectricEffectStartAndEnd == last set
             //
-            spriteBatch.Begin(SpriteBlendMode.Additive);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
 
             for (int i = 0; i < electricStartAndEndList.Count; i++)
             {
@@ -505,9 +505,8 @@ namespace Infected
             // so don't spritebatch.end after the method itself which is what we used to do to keep stars on their rectangles and not their 2d formation
             // in the normal drawmethod you don't want to just do a spritebatch.end unless it blank first so
             // use these instead
-            base.Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            base.Game.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            base.Game.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            base.Game.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            base.Game.GraphicsDevice.BlendState = BlendState.Opaque;
         }
 
         #region activations

@@ -217,7 +217,7 @@ namespace Infected
         // -----------
 
         // Activates numerical damage item
-        private void ActivateDamageItem(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Graphics.Color color)
+        private void ActivateDamageItem(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Color color)
         {
             for (int x = 0; x < damageItemList.Count; x++)
             {
@@ -230,7 +230,7 @@ namespace Infected
         }
 
         // Activates texture damage item
-        private void ActivateDamageItem(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Graphics.Color color)
+        private void ActivateDamageItem(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Color color)
         {
             for (int x = 0; x < damageItemList.Count; x++)
             {

@@ -4,7 +4,7 @@ namespace Infected
     {
         public Microsoft.Xna.Framework.Vector3 position;
         public int number;
-        public Microsoft.Xna.Framework.Graphics.Color color;
+        public Microsoft.Xna.Framework.Color color;
         public bool active;
 
         public bool boolResist;
@@ -14,7 +14,7 @@ namespace Infected
         {
         }
 
-        public DamageItem(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Graphics.Color color)
+        public DamageItem(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Color color)
         {
             this.position = position;
             this.number = number;
@@ -22,7 +22,7 @@ namespace Infected
         }
 
         // NUMERICAL DAMAGE ITEMS
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Graphics.Color color)
+        public void Activate(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Color color)
         {
             active = true;
             this.position = position;
@@ -32,7 +32,7 @@ namespace Infected
         }
 
         // TEXTURE DAMAGE ITEMS
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Graphics.Color color)
+        public void Activate(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Color color)
         {
             active = true;
             this.position = position;

@@ -10,7 +10,7 @@ namespace Infected
 {
     public partial class Player
     {
-        public void DrawNew(GameTime gameTime, Camera camera)
+        public void Draw(GameTime gameTime, Camera camera)
         {
 
             bones = animationPlayer.GetSkinTransforms();

@@ -2687,9 +2687,8 @@ namespace Infected
 
             spriteBatch.End();
 
-            base.Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            base.Game.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            base.Game.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            base.Game.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            base.Game.GraphicsDevice.BlendState = BlendState.Opaque;
         }
 
         public void DrawLoadScreen(int state)

@@ -295,7 +295,7 @@ namespace Infected
             float time = 0;
             while (active)
             {
-                time += gameTime.ElapsedRealTime.Milliseconds;
+                time += gameTime.ElapsedGameTime.Milliseconds;
 
                 if (time > 20)
                 {

@@ -230,7 +230,6 @@ namespace Infected
             sound.bonusCoin.Play(sound.soundEffectVolume, 0.0f, 0.0f);
 
             runThread = false;
-            newGameThread.Abort();
         }
 
         /// <summary>
@@ -565,12 +564,9 @@ namespace Infected
             GraphicsDevice.Clear(Color.Black);
 
             // Draw both front and back facing polygons
-            GraphicsDevice.RenderState.CullMode = CullMode.None;
+            GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            GraphicsDevice.RenderState.AlphaTestEnable = true;
+            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             //Title screen drawing
             if (onGameScreen)

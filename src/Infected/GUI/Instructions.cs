@@ -133,7 +133,7 @@ namespace Infected
             spriteBatch.Draw(tutorialImageList[currentImage], saferect, Color.White);
             spriteBatch.End();
 
-            spriteBatch.Begin(SpriteBlendMode.Additive);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
             if (currentImage < tutorialImageList.Count - 1 && !scrollingLeft && !scrollingRight)
                 spriteBatch.Draw(arrowRight, arrowRightRect, Color.White);
             if (currentImage > 0 && !scrollingLeft && !scrollingRight)

@@ -630,9 +630,8 @@ namespace Infected
             weaponShop.Draw();
             score.Draw();
             
-            this.Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            this.Game.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            this.Game.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            this.Game.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            this.Game.GraphicsDevice.BlendState = BlendState.Opaque;
         }
 
         #endregion
@@ -643,10 +642,7 @@ namespace Infected
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         public override void Draw(GameTime gameTime)
         {
-            this.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            this.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            this.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            this.GraphicsDevice.RenderState.AlphaTestEnable = true;
+            this.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             symbols.Draw();
             if (!gameOver)
             {
@@ -756,7 +752,7 @@ namespace Infected
                             }
 
 
-                            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                             spriteBatch.Draw(bossStory, rec, Color.White);
                             spriteBatch.End();
                         }

@@ -138,10 +138,7 @@ namespace Infected
 
         public override void Draw(GameTime gameTime)
         {
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            GraphicsDevice.RenderState.AlphaTestEnable = true;
+            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
             
             for(int i = 0; i < levels.Count; i ++)
             {
@@ -154,10 +151,7 @@ namespace Infected
 
         public void DrawLevels()
         {
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            GraphicsDevice.RenderState.AlphaTestEnable = true;
+            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             for (int i = 0; i < levels.Count; i++)
             {

@@ -312,7 +312,7 @@ namespace Infected
                 bulletScale = 0.3f;
             }
 
-            spriteBatch.Begin(SpriteBlendMode.Additive);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
             for (int i = 0; i < playerBullets.Count; i++)
             {
                 if (playerBullets[i].active)
@@ -341,9 +341,8 @@ namespace Infected
             }
             spriteBatch.End();
 
-            Game.GraphicsDevice.RenderState.DepthBufferEnable = true;
-            Game.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            Game.GraphicsDevice.RenderState.AlphaTestEnable = false;
+            Game.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            Game.GraphicsDevice.BlendState = BlendState.Opaque;
 
             for (int i = 0; i < weapons.Count; i++)
             {

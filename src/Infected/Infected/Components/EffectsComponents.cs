@@ -81,7 +81,7 @@ namespace Infected
 
         public void Draw()
         {
-            this.spriteBatch.Begin(SpriteBlendMode.Additive);
+            this.spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
             if(direction == 2)
                 this.spriteBatch.Draw(textures[currentTexture],rectangle, Color.White);
             else if(direction == 1)

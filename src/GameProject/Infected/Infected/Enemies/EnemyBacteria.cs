@@ -1084,8 +1084,8 @@ namespace Infected
                         foreach (BasicEffect effect in mesh.Effects)
                         {
                             effect.World = worldMatrix;
-                            effect.Parameters["View"].SetValue(cameraInterface.GetCamera.view);
-                            effect.Parameters["Projection"].SetValue(cameraInterface.GetCamera.projection);
+                            effect.View = cameraInterface.GetCamera.view;
+                            effect.Projection = cameraInterface.GetCamera.projection;
                             effect.LightingEnabled = true;
                             effect.AmbientLightColor = bacteriaColor * 0.6f;
                             effect.DirectionalLight0.Enabled = true;
