@@ -10,6 +10,7 @@ namespace Infected
         {
             using (Game1 game = new Game1())
             {
+                Infected.Stubs.VirtualGamePads.Join(game);
                 game.Run();
             }
         }

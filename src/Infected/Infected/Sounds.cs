@@ -236,6 +236,8 @@ namespace Infected
 
         public void SetMusic(int state)
         {
+            this.changed = false;
+            this.state = state;
         }
 
         public void SetMusicVolume(float volume)
