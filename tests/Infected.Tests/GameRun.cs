@@ -5,22 +5,27 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using Infected.Stubs;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Infected.Tests
 {
     // Starts Game1 the way Program.Main does (with the gamepad stand-in joined) and runs a
-    // test's script inside the game loop. The script yields conditions; each must come true
-    // within its time limit before the script goes on. It steps in Draw, which runs every frame.
+    // test's script inside the game loop. The script yields conditions (Func<bool>), each of
+    // which must come true within WaitSeconds, or whole sub-scripts (IEnumerable<object>).
+    // It steps in Draw, which runs every frame even when Game1.Update returns early.
     public sealed class GameRun : DrawableGameComponent
     {
         public readonly Game1 Game1;
         public readonly VirtualGamePads Pads;
-        IEnumerator<Func<bool>> script;
+        readonly Stack<IEnumerator<object>> scripts = new Stack<IEnumerator<object>>();
         Func<bool> waiting;
         int frame, waitLimit;
         bool finished;
         Exception failure;
+
+        // Time limit for the next condition yielded (back to 40 s after each).
+        public double WaitSeconds = 40;
 
         GameRun(Game1 game, VirtualGamePads pads)
             : base(game)
@@ -30,12 +35,12 @@ namespace Infected.Tests
             DrawOrder = int.MaxValue;
         }
 
-        public static void Play(Func<GameRun, IEnumerable<Func<bool>>> script)
+        public static void Play(Func<GameRun, IEnumerable<object>> script)
         {
             using (Game1 game = new Game1())
             {
                 GameRun run = new GameRun(game, VirtualGamePads.Join(game));
-                run.script = script(run).GetEnumerator();
+                run.scripts.Push(script(run).GetEnumerator());
                 game.Components.Add(run);
                 game.Run();
                 if (run.failure != null)
@@ -49,22 +54,41 @@ namespace Infected.Tests
             frame++;
             try
             {
-                if (waiting != null && !waiting())
+                if (waiting != null)
                 {
-                    if (frame > waitLimit)
-                        throw new TimeoutException("waited " + WaitSeconds + " s for a condition of step " + step);
-                    return;
+                    if (!waiting())
+                    {
+                        if (frame > waitLimit)
+                            throw new TimeoutException("a condition stayed false for " + WaitSeconds + " s");
+                        return;
+                    }
+                    waiting = null;
+                    WaitSeconds = 40;
                 }
-                step++;
-                if (!script.MoveNext())
+                while (waiting == null)
                 {
-                    finished = true;
-                    Game.Exit();
-                    return;
+                    if (scripts.Count == 0)
+                    {
+                        finished = true;
+                        Game.Exit();
+                        return;
+                    }
+                    if (!scripts.Peek().MoveNext())
+                    {
+                        scripts.Pop();
+                        continue;
+                    }
+                    object next = scripts.Peek().Current;
+                    if (next is Func<bool> condition)
+                    {
+                        waiting = condition;
+                        waitLimit = frame + (int)(WaitSeconds * 60);
+                    }
+                    else
+                    {
+                        scripts.Push(((IEnumerable<object>)next).GetEnumerator());
+                    }
                 }
-                waiting = script.Current;
-                waitLimit = frame + (int)(WaitSeconds * 60);
-                WaitSeconds = 40;
             }
             catch (Exception e)
             {
@@ -73,11 +97,6 @@ namespace Infected.Tests
             }
         }
 
-        int step;
-
-        // Time limit for the next condition yielded (reset to 40 s after each).
-        public double WaitSeconds = 40;
-
         public Func<bool> Frames(int count)
         {
             int end = frame + count;
@@ -85,12 +104,42 @@ namespace Infected.Tests
         }
 
         // Holds a pad's buttons for a few frames, then releases them.
-        public IEnumerable<Func<bool>> Press(PlayerIndex player, Microsoft.Xna.Framework.Input.Buttons buttons, int frames = 6)
+        public IEnumerable<object> Press(PlayerIndex player, Buttons buttons, int frames = 6)
         {
             Pads.Set(player, buttons, true);
             yield return Frames(frames);
             Pads.Set(player, buttons, false);
             yield return Frames(frames);
+        }
+
+        public Menu Menu
+        {
+            get { return Component<Menu>(); }
+        }
+
+        public bool Paused
+        {
+            get { return Field<bool>(Game1, "paused"); }
+        }
+
+        // Waits for the main menu, chooses New Game, lets each pad given join, go up its
+        // weapon list the given number of times and ready, then presses A when loaded.
+        public IEnumerable<object> StartGame(params int[] weaponSteps)
+        {
+            yield return () => Menu != null && Menu.menuName == "start";
+            yield return Press(PlayerIndex.One, Buttons.A);
+            yield return () => Menu.menuName == "newStartMenu";
+            for (int i = 0; i < weaponSteps.Length; i++)
+            {
+                yield return Press((PlayerIndex)i, Buttons.A);
+                for (int step = 0; step < weaponSteps[i]; step++)
+                    yield return Press((PlayerIndex)i, Buttons.DPadUp);
+                yield return Press((PlayerIndex)i, Buttons.A);
+            }
+            ReadyToPlayMenu ready = Component<ReadyToPlayMenu>();
+            yield return () => ready.active && ready.loadingFinished;
+            yield return Press(PlayerIndex.One, Buttons.A);
+            yield return () => !ready.active && !Paused;
         }
 
         public T Service<T>()

@@ -15,7 +15,7 @@ namespace Infected.Tests
         {
             GameRun.Play(Script);
 
-            IEnumerable<Func<bool>> Script(GameRun run)
+            IEnumerable<object> Script(GameRun run)
             {
                 byte brightest = 0, darkestAfter = 255;
                 yield return () =>
