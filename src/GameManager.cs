@@ -598,7 +598,7 @@ namespace Infected
                 levelNumber = collisionDetection.levelNumber;
                 strLevelNumber = "LEVEL " + levelNumber.ToString();
 
-                if (levelNumber > -1 && levelNumber < enemyManagerInterface.GetEnemyManager.bossNames.Length)
+                if (levelNumber > -1 && levelNumber <= enemyManagerInterface.GetEnemyManager.bossNames.Length)
                 {
                     bossName = enemyManagerInterface.GetEnemyManager.bossNames[levelNumber - 1];
                 }
