@@ -79,11 +79,30 @@ namespace Infected
             }
         }
 
-        public EnemyManager GetEnemyManager { get { return this; } }
-        public List<EnemyBacteria> GetEnemyBacList { get { return enemyBacList; } }
-        public List<EnemyBacteria> GetAdvancedEnemyBacList { get { return advancedEnemyBacList; } }
-        public List<EnemyBacteria> GetPartyBacList { get { return partyBacList; } }
-        public List<EnemyBoss> GetEnemyBoss { get { return enemyBoss; } }
+        EnemyManager EnemyManagerInterface.GetEnemyManager
+        {
+            get { return this; }
+        }
+
+        List<EnemyBacteria> EnemyManagerInterface.GetEnemyBacList
+        {
+            get { return enemyBacList; }
+        }
+
+        List<EnemyBacteria> EnemyManagerInterface.GetAdvancedEnemyBacList
+        {
+            get { return advancedEnemyBacList; }
+        }
+
+        List<EnemyBacteria> EnemyManagerInterface.GetPartyBacList
+        {
+            get { return partyBacList; }
+        }
+
+        List<EnemyBoss> EnemyManagerInterface.GetEnemyBoss
+        {
+            get { return enemyBoss; }
+        }
 
         // Used at the beginning of each new game: bacteria all over level 1 and its boss
         public void NewGame()
