@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using Infected.Stubs;
 using Microsoft.Xna.Framework;
@@ -35,8 +37,31 @@ namespace Infected.Tests
             DrawOrder = int.MaxValue;
         }
 
+        static bool inChild;
+
+        // MonoGame runs one Game per process (a second one, after the first is disposed,
+        // crashes), so each test's game runs in a process of its own: this test assembly,
+        // started again with the test's class and method, runs that test alone.
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Play(Func<GameRun, IEnumerable<object>> script)
         {
+            if (!inChild)
+            {
+                MethodBase test = new StackFrame(1).GetMethod();
+                ProcessStartInfo start = new ProcessStartInfo("dotnet");
+                start.ArgumentList.Add(typeof(GameRun).Assembly.Location);
+                start.ArgumentList.Add(test.DeclaringType.FullName);
+                start.ArgumentList.Add(test.Name);
+                start.RedirectStandardError = true;
+                using (Process child = Process.Start(start))
+                {
+                    string errors = child.StandardError.ReadToEnd();
+                    child.WaitForExit();
+                    Assert.True(child.ExitCode == 0, test.Name + " failed in its game process (exit code " + child.ExitCode + "):\n" + errors);
+                }
+                return;
+            }
+
             using (Game1 game = new Game1())
             {
                 GameRun run = new GameRun(game, VirtualGamePads.Join(game));
@@ -46,6 +71,22 @@ namespace Infected.Tests
                 if (run.failure != null)
                     ExceptionDispatchInfo.Capture(run.failure).Throw();
                 Assert.True(run.finished, "the game ended before the test's script did");
+            }
+        }
+
+        public static int Main(string[] args)
+        {
+            inChild = true;
+            try
+            {
+                Type type = typeof(GameRun).Assembly.GetType(args[0], true);
+                type.GetMethod(args[1]).Invoke(Activator.CreateInstance(type), null);
+                return 0;
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e is TargetInvocationException ? e.InnerException : e);
+                return 1;
             }
         }
 

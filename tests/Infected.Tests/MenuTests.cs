@@ -38,5 +38,21 @@ namespace Infected.Tests
                 Assert.Same(sounds.menuSong, sounds.currentSong);
             }
         }
+    
+        [Fact]
+        public void NewGameTwoPadsJoinPickWeaponsAndPlayAfterLoading()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0, 2);
+                PlayerManagerInterface players = run.Service<PlayerManagerInterface>();
+                Assert.Equal(new[] { true, true, false, false }, players.GetPlayers.ConvertAll(p => p.isPlaying));
+                Sounds sounds = run.Service<SoundInterface>().GetSounds;
+                yield return () => sounds.state == 2 && sounds.changed;
+                Assert.Contains(sounds.currentSong, new[] { sounds.chill1, sounds.super, sounds.warning });
+            }
+        }
     }
 }
