@@ -143,8 +143,9 @@ namespace Infected.Stubs
                 setAxis(joysticks[pad], 1, Axis(-left.Y));
                 setAxis(joysticks[pad], 2, Axis(right.X));
                 setAxis(joysticks[pad], 3, Axis(-right.Y));
-                setAxis(joysticks[pad], 4, Axis((buttons & Buttons.LeftTrigger) != 0 ? 1f : triggers[pad, 0]));
-                setAxis(joysticks[pad], 5, Axis((buttons & Buttons.RightTrigger) != 0 ? 1f : triggers[pad, 1]));
+                // A trigger's axis runs from -32768 (released) to 32767 (fully pressed).
+                setAxis(joysticks[pad], 4, Axis((buttons & Buttons.LeftTrigger) != 0 ? 1f : triggers[pad, 0] * 2 - 1));
+                setAxis(joysticks[pad], 5, Axis((buttons & Buttons.RightTrigger) != 0 ? 1f : triggers[pad, 1] * 2 - 1));
             }
         }
 
@@ -160,7 +161,7 @@ namespace Infected.Stubs
 
         static short Axis(float value)
         {
-            return (short)(MathHelper.Clamp(value, -1f, 1f) * 32767);
+            return (short)Math.Round(MathHelper.Clamp(value, -1f, 1f) * 32767.5f - 0.5f);
         }
     }
 }

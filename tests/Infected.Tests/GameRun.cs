@@ -170,9 +170,11 @@ namespace Infected.Tests
             yield return () => Menu != null && Menu.menuName == "start";
             yield return Press(PlayerIndex.One, Buttons.A);
             yield return () => Menu.menuName == "newStartMenu";
+            // All join before any readies: the game starts a second after all who joined are ready.
+            for (int i = 0; i < weaponSteps.Length; i++)
+                yield return Press((PlayerIndex)i, Buttons.A);
             for (int i = 0; i < weaponSteps.Length; i++)
             {
-                yield return Press((PlayerIndex)i, Buttons.A);
                 for (int step = 0; step < weaponSteps[i]; step++)
                     yield return Press((PlayerIndex)i, Buttons.DPadUp);
                 yield return Press((PlayerIndex)i, Buttons.A);
