@@ -54,6 +54,7 @@ namespace Infected
         float bossWalkDistance = 140f;      // and walks again when the target is this far away
         int spitLifetime = 300;
         Vector3 spitVector = new Vector3(0, 25, 0);     // where EnemyBoss spits from
+        Vector3 playerCenter = new Vector3(0, 5, 0);    // spit aimed at a player's feet would hit the floor first
         Vector3 bossCenter = new Vector3(0, 20, 0);
 
         Random random = new Random();
@@ -203,7 +204,7 @@ namespace Infected
 
             boss.targetPlayerX = player.position.X - boss.position.X;
             boss.targetPlayerY = player.position.Y - boss.position.Y;
-            boss.target = Vector3.Normalize(player.position - (boss.position + spitVector));
+            boss.target = Vector3.Normalize(player.position + playerCenter - (boss.position + spitVector));
 
             if (boss.targetPlayerX < 0)
             {
