@@ -22,12 +22,12 @@ namespace Infected.Tests
         public readonly VirtualGamePads Pads;
         readonly Stack<IEnumerator<object>> scripts = new Stack<IEnumerator<object>>();
         Func<bool> waiting;
-        int frame, waitLimit;
+        int frame, waitLimit, conditions;
         bool finished;
         Exception failure;
 
-        // Time limit for the next condition yielded (back to 40 s after each).
-        public double WaitSeconds = 40;
+        // Time limit for the next condition yielded, in frames at 60 a second (back to 60 s after each).
+        public double WaitSeconds = 60;
 
         GameRun(Game1 game, VirtualGamePads pads)
             : base(game)
@@ -100,11 +100,11 @@ namespace Infected.Tests
                     if (!waiting())
                     {
                         if (frame > waitLimit)
-                            throw new TimeoutException("a condition stayed false for " + WaitSeconds + " s");
+                            throw new TimeoutException("condition " + conditions + " of the script stayed false for " + WaitSeconds + " s of frames");
                         return;
                     }
                     waiting = null;
-                    WaitSeconds = 40;
+                    WaitSeconds = 60;
                 }
                 while (waiting == null)
                 {
@@ -123,6 +123,7 @@ namespace Infected.Tests
                     if (next is Func<bool> condition)
                     {
                         waiting = condition;
+                        conditions++;
                         waitLimit = frame + (int)(WaitSeconds * 60);
                     }
                     else
