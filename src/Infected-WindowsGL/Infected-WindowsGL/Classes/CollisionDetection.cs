@@ -32,6 +32,7 @@ namespace Infected
 
                     //ray nedåt
                     rayDown.Position = playerManagerInterface.GetPlayers[i].position;
+                    rayDown.Position.Y += 0.01f; // MonoGame's Ray.Intersects misses a box whose face the ray starts on; XNA's gave 0
 
                     //ray uppåt
                     rayUp.Position = playerManagerInterface.GetPlayers[i].position;
