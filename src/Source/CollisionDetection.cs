@@ -433,42 +433,42 @@ namespace Infected
                 {
                     if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(bbLevel[k]))
                     {
-                        weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                        { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                     }
                 }
                 for (int k = 0; k < bbLevelBoss.Length; k++)
                 {
                     if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(bbLevelBoss[k]))
                     {
-                        weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                        { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                     }
                 }
                 for (int k = 0; k < bbWalls.Length; k++)
                 {
                     if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(bbWalls[k]))
                     {
-                        weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                        { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                     }
                 }
                 for (int k = 0; k < bbWallsBoss.Length; k++)
                 {
                     if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(bbWallsBoss[k]))
                     {
-                        weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                        { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                     }
                 }
                 for (int k = 0; k < bbCeiling.Length; k++)
                 {
                     if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(bbCeiling[k]))
                     {
-                        weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                        { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                     }
                 }
                 for (int k = 0; k < bbCeilingBoss.Length; k++)
                 {
                     if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(bbCeilingBoss[k]))
                     {
-                        weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                        { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                     }
                 }
 
@@ -494,7 +494,7 @@ namespace Infected
                                 (weaponManagerInterface.GetShrapnel[j].damage,
                                 weaponManagerInterface.GetShrapnel[j].playerNumber, 
                                 weaponType);
-                            weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                            { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                         }
                         
 
@@ -523,10 +523,11 @@ namespace Infected
                         if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()))
                         {
                             enemyManagerInterface.GetEnemyBoss[0].Injure(weaponManagerInterface.GetShrapnel[j].damage / numberOfPlayers);
-                            weaponManagerInterface.GetShrapnel.RemoveAt(j);
+                            { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }
                         }
                     }
                 }
+            nextShrapnel: ; // a removed piece is checked no further
             }
         }
         bool CheckPickUps(Vector3 position)

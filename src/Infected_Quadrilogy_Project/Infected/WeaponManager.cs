@@ -399,6 +399,10 @@ namespace Infected
         public void AddShrapnel(Vector3 position, Vector3 direction, int playerNumber, int weapon, int grenadeType, 
             int poisonDamage, int damage)
         {
+            // Shrapnel lives in its list until the collision code removes it from there.
+            WeaponGrenade piece = new WeaponGrenade(bulletNeedle);
+            piece.Activate(position, direction, playerNumber, weapon, grenadeType, poisonDamage, damage);
+            shrapnel.Add(piece);
         }//AddShrapnel
 
         public void AddLightning(PlayerIndex playerIndex)
