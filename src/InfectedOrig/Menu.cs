@@ -967,6 +967,7 @@ namespace Infected
                         this.startMenu = "start";
                         this.selectedIndex = 0;
                         this.MeasureMenu();
+                        soundInterface.GetSounds.SetMusic(1);
                     }
 
                     if (menuItems[selectedIndex] == "Back to Pause Menu")
@@ -1000,6 +1001,7 @@ namespace Infected
                         this.startMenu = "start";
                         this.selectedIndex = 0;
                         this.MeasureMenu();
+                        soundInterface.GetSounds.SetMusic(1);
                     }
                 }
                 else if (menuName == "highScore")
