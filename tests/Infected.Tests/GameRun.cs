@@ -23,7 +23,7 @@ namespace Infected.Tests
         readonly Stack<IEnumerator<object>> scripts = new Stack<IEnumerator<object>>();
         Func<bool> waiting;
         int frame, waitLimit;
-        bool finished;
+        bool finished, exitAwaited;
         Exception failure;
 
         // Time limit for the next condition yielded (back to 40 s after each).
@@ -70,7 +70,7 @@ namespace Infected.Tests
                 game.Run();
                 if (run.failure != null)
                     ExceptionDispatchInfo.Capture(run.failure).Throw();
-                Assert.True(run.finished, "the game ended before the test's script did");
+                Assert.True(run.finished || run.exitAwaited, "the game ended before the test's script did");
             }
         }
 
@@ -100,7 +100,8 @@ namespace Infected.Tests
                     if (!waiting())
                     {
                         if (frame > waitLimit)
-                            throw new TimeoutException("a condition stayed false for " + WaitSeconds + " s");
+                            throw new TimeoutException("a condition (" + waiting.Method.Name + ") stayed false for " + WaitSeconds +
+                                " s (menu: " + Menu?.menuName + ", paused: " + Paused + ", active: " + Game.IsActive + ")");
                         return;
                     }
                     waiting = null;
@@ -153,6 +154,51 @@ namespace Infected.Tests
             yield return Frames(frames);
         }
 
+        // Presses a key of the keyboard (an X key name: Up, Down, Return, Escape...) through
+        // xdotool, which types into the game's window.
+        public IEnumerable<object> Key(string key, int frames = 6)
+        {
+            Xdotool("keydown", key);
+            yield return Frames(frames);
+            Xdotool("keyup", key);
+            yield return Frames(frames);
+        }
+
+        public static string Xdotool(params string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("xdotool");
+            foreach (string arg in args)
+                start.ArgumentList.Add(arg);
+            start.RedirectStandardOutput = true;
+            using (Process xdotool = Process.Start(start))
+            {
+                string output = xdotool.StandardOutput.ReadToEnd();
+                xdotool.WaitForExit();
+                return output.Trim();
+            }
+        }
+
+        // Ends a script that expects the game to exit by itself within WaitSeconds.
+        public IEnumerable<object> AwaitExit()
+        {
+            exitAwaited = true;
+            yield return () => false;
+        }
+
+        // Goes down the current menu with pad One to the given item, then presses A.
+        public IEnumerable<object> Choose(string item)
+        {
+            for (int i = 0; i < 10 && Items[Menu.SelectedIndex] != item; i++)
+                yield return Press(PlayerIndex.One, Buttons.DPadDown);
+            Assert.Equal(item, Items[Menu.SelectedIndex]);
+            yield return Press(PlayerIndex.One, Buttons.A);
+        }
+
+        public string[] Items
+        {
+            get { return Field<string[]>(Menu, "menuItems"); }
+        }
+
         public Menu Menu
         {
             get { return Component<Menu>(); }
@@ -167,6 +213,15 @@ namespace Infected.Tests
         // weapon list the given number of times and ready, then presses A when loaded.
         public IEnumerable<object> StartGame(params int[] weaponSteps)
         {
+            yield return LoadGame(weaponSteps);
+            ReadyToPlayMenu ready = Component<ReadyToPlayMenu>();
+            yield return Press(PlayerIndex.One, Buttons.A);
+            yield return () => !ready.active && !Paused;
+        }
+
+        // StartGame up to the loading screen with the game loaded.
+        public IEnumerable<object> LoadGame(params int[] weaponSteps)
+        {
             yield return () => Menu != null && Menu.menuName == "start";
             yield return Press(PlayerIndex.One, Buttons.A);
             yield return () => Menu.menuName == "newStartMenu";
@@ -179,8 +234,6 @@ namespace Infected.Tests
             }
             ReadyToPlayMenu ready = Component<ReadyToPlayMenu>();
             yield return () => ready.active && ready.loadingFinished;
-            yield return Press(PlayerIndex.One, Buttons.A);
-            yield return () => !ready.active && !Paused;
         }
 
         public T Service<T>()
