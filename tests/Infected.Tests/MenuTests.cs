@@ -55,6 +55,9 @@ namespace Infected.Tests
                 yield return run.StartGame(0, 2);
                 PlayerManagerInterface players = run.Service<PlayerManagerInterface>();
                 Assert.Equal(new[] { true, true, false, false }, players.GetPlayers.ConvertAll(p => p.isPlaying));
+                // Pad One kept Physical (state 1); pad Two went up twice to Poison (state 3).
+                Assert.Equal(1, players.GetPlayers[0].currentState);
+                Assert.Equal(3, players.GetPlayers[1].currentState);
                 Sounds sounds = run.Service<SoundInterface>().GetSounds;
                 yield return () => sounds.state == 2 && sounds.changed;
                 Assert.Contains(sounds.currentSong, new[] { sounds.chill1, sounds.super, sounds.warning });
