@@ -34,6 +34,7 @@ namespace Infected
             bs.Radius = radius;
 
             timer = 0;
+            exploded = false;
         }
     }
 }
