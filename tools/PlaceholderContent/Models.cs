@@ -158,7 +158,7 @@ namespace PlaceholderContent
         }
 
         // The skeleton is a root with every bone the code names as its children, placed on the
-        // cube by name (right, left, head); each clip lasts ClipSeconds and bobs the root up and
+        // cube by name (right, left, head; hands half way up, clear of the floor under the origin); each clip lasts ClipSeconds and bobs the root up and
         // down in three keyframes.
         static void WriteSkinningData(Xnb xnb, CodeFacts facts, float half)
         {
@@ -188,7 +188,7 @@ namespace PlaceholderContent
             {
                 string name = bones[i].ToLowerInvariant();
                 float x = name.Contains("_r_") ? half : name.Contains("_l_") ? -half : 0;
-                float y = name.Contains("head") || name.Contains("hair") ? half : 0;
+                float y = name.Contains("head") || name.Contains("hair") ? half : name.Contains("glove") ? half / 2 : 0;
                 WriteMatrix(w, Translation(x, y, 0));
                 WriteMatrix(w, Translation(-x, -y, 0));
                 w.Write(i == 0 ? -1 : 0);
