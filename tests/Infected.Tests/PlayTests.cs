@@ -1,0 +1,591 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Infected.Tests
+{
+    // Jobs 11-15 and 20 (play on the first level), one and two players, and issues 4, 6 and 7.
+    // Weapon steps for StartGame: 0 Physical, 1 Electric, 2 Poison, 3 Radiation.
+    public class PlayTests
+    {
+        const PlayerIndex One = PlayerIndex.One;
+        const PlayerIndex Two = PlayerIndex.Two;
+
+        // Job 11 with one player (radiation), and issue 4: the double jump and the shooting
+        // states end when their clips do.
+        [Fact]
+        public void OnePlayerWalksJumpsDoubleJumpsShootsShowsItsNameAndZoomsOut()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(3);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                Camera camera = run.Service<CameraInterface>().GetCamera;
+                WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
+
+                float x = player.position.X;
+                run.Pads.Set(One, Buttons.LeftThumbstickRight, true);
+                yield return () => player.position.X > x + 10;
+                run.Pads.Set(One, Buttons.LeftThumbstickRight, false);
+
+                float ground = player.position.Y, top = ground;
+                run.Pads.Set(One, Buttons.A, true);
+                yield return () => player.jumping && player.inAir;
+                run.Pads.Set(One, Buttons.A, false);
+                yield return () => player.readyForDoubleJump;
+                run.Pads.Set(One, Buttons.LeftShoulder, true);
+                yield return () => player.doubleJump;
+                run.Pads.Set(One, Buttons.LeftShoulder, false);
+                // The double jump lasts its clip; then the player falls and lands.
+                yield return () =>
+                {
+                    top = Math.Max(top, player.position.Y);
+                    return !player.doubleJump && !player.inAir;
+                };
+                Assert.True(top > ground + 20, "the double jump rose from " + ground + " to " + top);
+                Assert.Equal(ground, player.position.Y, 1);
+
+                // The right stick shoots the way it points (up), in state 4.
+                run.Pads.Set(One, Buttons.RightThumbstickUp, true);
+                Bullet bullet = null;
+                yield return () => (bullet = weapons.playerBullets.FirstOrDefault(b => b.active && b.playerNumber == 1)) != null;
+                float bulletY = bullet.getBoundingSphere().Center.Y;
+                yield return () => !bullet.active || bullet.getBoundingSphere().Center.Y > bulletY + 5;
+                Assert.True(bullet.getBoundingSphere().Center.Y > bulletY + 5, "the bullet stayed at " + bulletY);
+                Assert.True(player.attacking);
+                run.Pads.Set(One, Buttons.RightThumbstickUp, false);
+                // Shooting (attacking) lasts its clip after the stick is let go.
+                yield return () => !player.attacking;
+
+                // The name shows above the player in its colour while RT has it on.
+                Assert.False(player.showName);
+                yield return run.Press(One, Buttons.RightTrigger);
+                Assert.True(player.showName);
+                Vector3 nameAt = player.position + new Vector3(0, 15 * player.sizeBonus, 0);
+                yield return () => CountPixels(run, nameAt, 60, c => Near(c, Values.playerColors[0])) > 10;
+                yield return run.Press(One, Buttons.RightTrigger);
+                Assert.False(player.showName);
+
+                // RB zooms the camera out (one player only); the start zoom-out is over first.
+                yield return () => camera.cameraPosition.Z < 110;
+                run.Pads.Set(One, Buttons.RightShoulder, true);
+                yield return () => camera.cameraPosition.Z > 250;
+                run.Pads.Set(One, Buttons.RightShoulder, false);
+                yield return () => camera.cameraPosition.Z < 110;
+            }
+        }
+
+        // Job 12 with two players: bacteria bite them; their melee (physical, electric) cures
+        // bacteria, which turn friendly and give XP to every player and points to the curer.
+        [Fact]
+        public void BacteriaBiteTwoPlayersWhoseMeleeCuresThemForXpAndPoints()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0, 1);
+                List<Player> players = run.Service<PlayerManagerInterface>().GetPlayers;
+                List<EnemyBacteria> bacteria = run.Service<EnemyManagerInterface>().GetEnemyBacList;
+                Player first = players[0], second = players[1];
+
+                yield return () => first.health < first.maxHealth && second.health < second.maxHealth;
+
+                run.Pads.Set(One, Buttons.RightThumbstickLeft, true);
+                run.Pads.Set(Two, Buttons.RightThumbstickRight, true);
+                yield return () => first.convertedCount > 0 && second.convertedCount > 0;
+                run.Pads.Set(One, Buttons.RightThumbstickLeft, false);
+                run.Pads.Set(Two, Buttons.RightThumbstickRight, false);
+
+                Assert.True(bacteria.Count(b => !b.infected) >= 2);
+                Assert.True(first.points >= 5 * first.convertedCount && second.points >= 5 * second.convertedCount,
+                    "points " + first.points + ", " + second.points);
+                // Each cure gives every player 5 XP in its own element.
+                Assert.True(first.xpPhysical > 0 || first.levelPhysical > 0, "physical XP " + first.xpPhysical);
+                Assert.True(second.xpElectric > 0 || second.levelElectric > 0, "electric XP " + second.xpElectric);
+                Assert.Equal(0, first.xpElectric + second.xpPhysical);
+            }
+        }
+
+        // Job 12's rule: damage is per element, against the bacterium's protection in it.
+        [Fact]
+        public void ABacteriumProtectedAgainstPhysicalResistsThatMeleeButNotPoison()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0, 2);
+                List<Player> players = run.Service<PlayerManagerInterface>().GetPlayers;
+                List<EnemyBacteria> bacteria = run.Service<EnemyManagerInterface>().GetEnemyBacList;
+                EnemyBacteria armoured = bacteria[0];
+                SendAway(bacteria, armoured);
+                // A bacterium re-infected after physical cures raises protectionPhysical
+                // (RaiseLevelPhysical); this much is more than a new player's melee.
+                armoured.protectionPhysical = 100;
+                armoured.position = players[0].position + new Vector3(0, 3, 0);
+
+                run.Pads.Set(One, Buttons.RightThumbstickLeft, true);
+                yield return () => Shows(run, "RESISTED!");
+                run.Pads.Set(One, Buttons.RightThumbstickLeft, false);
+                Assert.Equal(armoured.maxHealth, armoured.health);
+
+                run.Pads.Set(Two, Buttons.RightThumbstickLeft, true);
+                yield return () => armoured.health < armoured.maxHealth || !armoured.infected;
+                run.Pads.Set(Two, Buttons.RightThumbstickLeft, false);
+            }
+        }
+
+        // Job 12's other bites: a poison bacterium near a player spits at it, a radiation one
+        // far above it drops acid on it.
+        [Fact]
+        public void APoisonBacteriumSpitsAndARadiationBacteriumDropsAcidOnThePlayer()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                List<EnemyBacteria> bacteria = run.Service<EnemyManagerInterface>().GetEnemyBacList;
+                CollisionDetection collision = run.Service<CollisionDetectionInterface>().GetCollisionDetection;
+                EnemyBacteria spitter = bacteria[0], dropper = bacteria[1];
+                SendAway(bacteria, spitter, dropper);
+                spitter.position = dropper.position = new Vector3(-150, 100, 0);
+
+                // The player walks to x = 50, where nothing stands above the floor up to y = 170.
+                run.Pads.Set(One, Buttons.LeftThumbstickRight, true);
+                yield return () => player.position.X >= 50;
+                run.Pads.Set(One, Buttons.LeftThumbstickRight, false);
+                yield return run.Frames(10);
+
+                // The types RaiseLevel gives bacteria infected again after poison and radiation.
+                spitter.type = 3;
+                dropper.type = 4;
+                // The spitter stays within EnemyManager's spit range (60) and spits; the dropper is
+                // beyond its attack range (100), so it drops acid, and stunned, so it stays put.
+                spitter.position = player.position + new Vector3(-40, 4, 0);
+                dropper.position = player.position + new Vector3(0, 105, 0);
+                dropper.stunnedTimer = 0;
+                dropper.stunned = true;
+                int health = player.health;
+
+                yield return () => collision.bacteriaSpitList.Any(s => s.active) && collision.acidList.Any(a => a.active);
+                // Each hit shows as a damage number: red for spit, yellow-green for acid.
+                bool spat = false, burnt = false;
+                yield return () =>
+                {
+                    spat |= Items(run).Any(i => i.lifetime > 1 && i.color == Values.damageColors[4]);
+                    burnt |= Items(run).Any(i => i.lifetime > 1 && i.color == Color.YellowGreen);
+                    return spat && burnt;
+                };
+                Assert.True(player.health < health);
+            }
+        }
+
+        // Job 13: XP in an element raises its level by the GainLevel table, unlocks that level's
+        // ability and shows the level-up and ability-gained bubbles.
+        [Fact]
+        public void XpRaisesALevelByTheGainLevelTableUnlocksItsAbilityAndShowsBubbles()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                List<DingBubble> bubbles = GameRun.Field<List<DingBubble>>(run.Component<GameManager>(), "dingBubbleList");
+                int maxHealth = player.maxHealth, melee = player.meleeDamage, ability = player.abilityDamage;
+
+                // XP for a level, as GameManager's V key gives it in a frame.
+                player.xpPhysical += (int)player.xpNextLvl;
+                yield return () => player.levelPhysical == 1;
+                int[] gain = GainLevel.physicalLevel1to4;
+                Assert.InRange(player.maxHealth - maxHealth, gain[0], gain[1]);
+                Assert.InRange(player.meleeDamage - melee, gain[2], gain[3]);
+                Assert.Equal(ability + gain[6], player.abilityDamage);
+                Assert.Equal(0, player.xpPhysical);
+                Assert.Equal(new[] { "charge" }, player.abilityList);
+                yield return () => bubbles.Any(b => b.active && b.type == 1 && b.player == player);
+                yield return () => bubbles.Any(b => b.active && b.type == 5 && b.startTime < 1 && b.player == player);
+
+                // Another element (N key): its own level, ability and bubble.
+                player.xpElectric += (int)player.xpNextLvl;
+                yield return () => player.levelElectric == 1;
+                Assert.Equal(new[] { "charge", "jolt" }, player.abilityList);
+                yield return () => bubbles.Any(b => b.active && b.type == 2 && b.player == player);
+            }
+        }
+
+        // Job 14 and issue 6: the D-pad selects, X uses the charge (it moves the player and hurts
+        // the bacterium it runs into), LT uses the heal (it heals by the ability damage).
+        [Fact]
+        public void TheDPadSelectsAbilitiesAndXOrLTUseThemChargeHitsABacteriumHealHeals()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                List<EnemyBacteria> bacteria = run.Service<EnemyManagerInterface>().GetEnemyBacList;
+
+                // A physical level (V key) unlocks the charge, four electric ones (N) jolt and heal.
+                player.xpPhysical += (int)player.xpNextLvl;
+                yield return () => player.levelPhysical == 1;
+                for (int i = 0; i < 4; i++)
+                {
+                    player.xpElectric += (int)player.xpNextLvl;
+                    int level = i + 1;
+                    yield return () => player.levelElectric == level;
+                }
+                Assert.Equal(new[] { "charge", "jolt", "heal" }, player.abilityList);
+                Assert.Equal(0, player.currentAbility);
+
+                // The charge runs the way the player faces (left at the start).
+                EnemyBacteria target = bacteria[0];
+                SendAway(bacteria, target);
+                target.position = player.position + new Vector3(-20, 3, 0);
+                float x = player.position.X;
+                int power = player.power;
+                run.Pads.Set(One, Buttons.X, true);
+                yield return () => player.charge;
+                run.Pads.Set(One, Buttons.X, false);
+                Assert.True(player.ability && player.abilityID == 3 && player.chargeID == 2);
+                Assert.InRange(player.power, power - player.grenadeCost, power - player.grenadeCost + 1);
+                bool charged = false;
+                yield return () => (charged |= target.gotCharged) && player.chargeID == 3;
+                Assert.True(target.health < target.maxHealth || target.dying || !target.infected);
+                Assert.True(player.position.X < x, "the charge left the player at " + player.position.X);
+                yield return () => !player.charge && !player.ability;
+
+                yield return run.Press(One, Buttons.DPadRight);
+                yield return run.Press(One, Buttons.DPadRight);
+                Assert.Equal("heal", player.abilityList[player.currentAbility]);
+                Assert.True(Shows(run, "HEAL"));
+
+                // A hurt player heals by the ability damage.
+                player.health = player.maxHealth / 2;
+                int health = player.health;
+                run.Pads.Set(One, Buttons.LeftTrigger, true);
+                yield return () => player.supporting;
+                run.Pads.Set(One, Buttons.LeftTrigger, false);
+                Assert.True(player.ability && player.abilityID == 1);
+                Assert.Equal(Math.Min(health + player.abilityDamage, player.maxHealth), player.health);
+            }
+        }
+
+        // Issue 6: frag grenades fly and burst into shrapnel that hurts the bacteria around,
+        // again and again; with too little power the no-energy bubble shows instead.
+        [Fact]
+        public void FragGrenadesFlyAndBurstIntoShrapnelAmongBacteriaAndNoPowerShowsTheBubble()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(3);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                List<EnemyBacteria> bacteria = run.Service<EnemyManagerInterface>().GetEnemyBacList;
+                WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
+                List<DingBubble> bubbles = GameRun.Field<List<DingBubble>>(run.Component<GameManager>(), "dingBubbleList");
+
+                // Four radiation levels (M key) unlock dash, then the grenade at level 3.
+                for (int i = 0; i < 4; i++)
+                {
+                    player.xpRadiation += (int)player.xpNextLvl;
+                    int level = i + 1;
+                    yield return () => player.levelRadiation == level;
+                }
+                yield return run.Press(One, Buttons.DPadRight);
+                Assert.Equal("grenade", player.abilityList[player.currentAbility]);
+
+                // Twice (a burst must not leave the next grenade without shrapnel): three bacteria
+                // ahead of the player, who faces left; the grenade flies at them and bursts.
+                for (int round = 0; round < 2; round++)
+                {
+                    EnemyBacteria[] targets = bacteria.Where(b => b.infected && !b.dying).Take(3).ToArray();
+                    SendAway(bacteria, targets);
+                    foreach (EnemyBacteria target in targets)
+                        target.position = player.position + new Vector3(-25, 8, 0);
+                    int power = player.power;
+                    run.Pads.Set(One, Buttons.X, true);
+                    WeaponGrenade grenade = null;
+                    yield return () => (grenade = weapons.grenades.FirstOrDefault(g => g.active)) != null;
+                    run.Pads.Set(One, Buttons.X, false);
+                    Assert.True(player.throwGrenade && player.abilityID == 5);
+                    Assert.Equal(3, grenade.grenadeType);
+                    Assert.Equal(1, grenade.playerNumber);
+                    Assert.InRange(player.power, power - player.grenadeCost, power - player.grenadeCost + 1);
+                    float from = grenade.position.X, to = from;
+                    yield return () =>
+                    {
+                        if (grenade.active)
+                            to = grenade.position.X;
+                        return !grenade.active;
+                    };
+                    Assert.True(to < from - 3, "the grenade flew from " + from + " to " + to);
+                    // The burst itself does no damage to bacteria: the shrapnel does.
+                    yield return () => targets.Any(b => b.health < b.maxHealth || b.dying || !b.infected);
+                    yield return () => weapons.shrapnel.Count == 0;
+                    yield return () => !player.throwGrenade;
+                }
+
+                player.power = 0;
+                yield return run.Press(One, Buttons.X);
+                Assert.True(player.notEnoughEnergy || player.showingNoEnergyBubble);
+                Assert.DoesNotContain(weapons.grenades, g => g.active);
+                Assert.InRange(player.power, 0, 1);
+                yield return () => bubbles.Any(b => b.active && b.type == 7 && b.player == player);
+            }
+        }
+
+        // Issue 6 and job 14: holding X builds the selected tower, which stands and fires.
+        [Fact]
+        public void HoldingXBuildsAPoisonTowerThatStandsAndFires()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(2);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
+
+                // Four poison levels (B key) unlock toxic dash, then the poison tower at level 3.
+                for (int i = 0; i < 4; i++)
+                {
+                    player.xpPoison += (int)player.xpNextLvl;
+                    int level = i + 1;
+                    yield return () => player.levelPoison == level;
+                }
+                yield return run.Press(One, Buttons.DPadRight);
+                Assert.Equal("poison tower", player.abilityList[player.currentAbility]);
+
+                yield return () => player.power == player.maxPower;
+                run.Pads.Set(One, Buttons.X, true);
+                yield return () => player.ability && player.abilityID == 2 && player.towerLoadingValue > 0;
+                TowerObject tower = null;
+                yield return () => (tower = weapons.poisonTower.towers.FirstOrDefault(t => t.active)) != null;
+                run.Pads.Set(One, Buttons.X, false);
+                Assert.Equal(1, tower.playerNumber);
+                Assert.InRange(player.power, player.maxPower - 50, player.maxPower - 49);
+
+                run.WaitSeconds = 3;
+                yield return () => weapons.grenades.Any(g => g.active && g.grenadeType == 1 && g.playerNumber == 1);
+                Assert.True(tower.active);
+            }
+        }
+
+        // Job 15: medpacks, energy, coins and quest items drop in and are picked up.
+        [Fact]
+        public void PowerUpsAndAQuestItemDropInAndArePickedUp()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                CollisionDetection collision = run.Service<CollisionDetectionInterface>().GetCollisionDetection;
+                PowerUps powerUps = collision.powerUps;
+                // No bites while the drops come (every 4 s or so, of a random kind).
+                SendAway(run.Service<EnemyManagerInterface>().GetEnemyBacList);
+                Dictionary<PowerUp, float> appearedAt = new Dictionary<PowerUp, float>();
+
+                player.health = player.maxHealth / 2;
+                yield return PickUp(powerUps.medpack, "FULL HEALTH");
+                Assert.Equal(player.maxHealth, player.health);
+
+                player.power = 10;
+                yield return PickUp(powerUps.energypack, "FULL ENERGY");
+                Assert.InRange(player.power, 99, 100);
+
+                int points = player.points;
+                yield return PickUp(powerUps.coin, "+ 100 points");
+                Assert.Equal(points + 100, player.points);
+                Assert.Equal(1, player.coinsCollected);
+
+                yield return PickUp(powerUps.quest, "New Quest!");
+                Assert.True(player.sQuestGained);
+
+                // Each appears high up and falls; the player is put where it is and catches it.
+                IEnumerable<object> PickUp(PowerUp powerUp, string text)
+                {
+                    yield return () =>
+                    {
+                        // From level 2 on, CollisionDetection asks for a quest item every frame
+                        // while the players have no secondary quest; level 1 brings only power-ups.
+                        collision.inactiveQu = !player.sQuestGained;
+                        foreach (PowerUp drop in powerUps.puList.Where(p => p.active && !appearedAt.ContainsKey(p)))
+                            appearedAt[drop] = drop.position.Y;
+                        return powerUp.active;
+                    };
+                    Assert.True(appearedAt[powerUp] >= 100, "it appeared at height " + appearedAt[powerUp]);
+                    Assert.True(powerUp.position.Y < appearedAt[powerUp] || powerUp.falling);
+                    yield return () =>
+                    {
+                        if (powerUp.active)
+                            player.position = powerUp.position;
+                        return Shows(run, text);
+                    };
+                }
+            }
+        }
+
+        // Job 20: the HUD follows play: health and energy, score, weapon levels, a damage number
+        // at the bitten player, the low-health bubble and the boss bar.
+        [Fact]
+        public void TheHudShowsHealthEnergyScoreDamageNumbersLowHealthAndTheBossBar()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                EnemyBoss boss = run.Service<EnemyManagerInterface>().GetEnemyBoss[0];
+                GameManager hud = run.Component<GameManager>();
+                List<DingBubble> bubbles = GameRun.Field<List<DingBubble>>(hud, "dingBubbleList");
+
+                // A bite: the health text and a red damage number over the player.
+                Item number = null;
+                yield return () => player.health < player.maxHealth
+                    && (number = Items(run).FirstOrDefault(i => i.lifetime > 1 && i.color == Values.damageColors[4] && i.text.Length == 0)) != null;
+                Assert.True(number.points > 0);
+                yield return () => CountPixels(run, new Vector2(number.position.X + 5, number.position.Y + 8), 20, c => Near(c, Color.Red)) > 3;
+                yield return () => Text(hud, "pStrHealthList") == player.health + " / " + player.maxHealth
+                    && Text(hud, "pStrPowerList") == player.power + " / " + player.maxPower;
+
+                // A cure scores.
+                run.Pads.Set(One, Buttons.RightThumbstickLeft, true);
+                yield return () => player.points > 0;
+                run.Pads.Set(One, Buttons.RightThumbstickLeft, false);
+                yield return () => Text(hud, "pStrScoreConvertList") == player.score.ToString();
+
+                // A level shows in the physical box.
+                player.xpPhysical += (int)player.xpNextLvl;
+                yield return () => GameRun.Field<List<string>>(hud, "pStrPhysicalList")[0] == "1";
+
+                // Low health brings up its bubble.
+                player.health = player.maxHealth / 5;
+                yield return () => bubbles.Any(b => b.active && b.type == 6 && b.player == player);
+
+                // The boss bar, as GameManager's Space key hurts the boss.
+                boss.Injure(50);
+                yield return () => GameRun.Field<string>(hud, "strBossHealth")
+                    == "BOSS  " + (boss.health - (boss.maxHealth - boss.initialHealth)) + " / " + boss.initialHealth;
+            }
+        }
+
+        // Issue 7: each joined player is drawn, with the gear of its weapon. The test colours the
+        // players' model cyan and the weapons' gear magenta (the placeholders are grey) and looks
+        // for both around each player in the frame the game drew.
+        [Fact]
+        public void EachJoinedPlayerIsDrawnWithTheGearOfItsWeapon()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0, 3);
+                List<Player> players = run.Service<PlayerManagerInterface>().GetPlayers;
+                WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
+
+                // Player 2 walks off to the right so that the two are apart.
+                float x = players[1].position.X;
+                run.Pads.Set(Two, Buttons.LeftThumbstickRight, true);
+                yield return () => players[1].position.X > x + 40;
+                run.Pads.Set(Two, Buttons.LeftThumbstickRight, false);
+
+                Tint(GameRun.Field<Model>(players[0], "model"), new Vector4(0, 1, 1, 1));
+                Tint(GameRun.Field<Model>(players[1], "model"), new Vector4(0, 1, 1, 1));
+                Tint(weapons.weapon1Model, new Vector4(1, 0, 1, 1));
+                Tint(weapons.ghostgun, new Vector4(1, 0, 1, 1));
+                Tint(weapons.ghostbag, new Vector4(1, 0, 1, 1));
+                Func<Color, bool> body = c => c.R < 8 && c.G > 40 && Math.Abs(c.G - c.B) < 6;
+                Func<Color, bool> gear = c => c.G < 8 && c.R > 40 && Math.Abs(c.R - c.B) < 6;
+
+                run.WaitSeconds = 10;
+                yield return () => players.Take(2).All(p =>
+                {
+                    Vector3 middle = p.position + new Vector3(0, 2, 0);
+                    return CountPixels(run, middle, 70, body) > 30 && CountPixels(run, middle, 70, gear) > 5;
+                });
+            }
+        }
+
+        static void Tint(Model model, Vector4 color)
+        {
+            foreach (ModelMesh mesh in model.Meshes)
+            {
+                foreach (Effect effect in mesh.Effects)
+                {
+                    effect.Parameters["AmbientColor"].SetValue(color);
+                    effect.Parameters["DiffuseColor"].SetValue(color);
+                }
+            }
+        }
+
+        // Sends every bacterium but the given ones far below the floor, out of every player's
+        // reach (EnemyManager's bacteria go for players within 100); wandering back up into the
+        // stage takes them minutes.
+        static void SendAway(List<EnemyBacteria> bacteria, params EnemyBacteria[] keep)
+        {
+            foreach (EnemyBacteria bacterium in bacteria)
+            {
+                if (!keep.Contains(bacterium))
+                    bacterium.position = new Vector3(0, -2000, 0);
+            }
+        }
+
+        static List<Item> Items(GameRun run)
+        {
+            return GameRun.Field<List<Item>>(run.Component<GameManager>(), "items");
+        }
+
+        // Whether GameManager has a message of this text on screen.
+        static bool Shows(GameRun run, string text)
+        {
+            return Items(run).Any(i => i.lifetime > 1 && i.text.ToString() == text);
+        }
+
+        // Player 1's line of one of GameManager's HUD text lists.
+        static string Text(GameManager hud, string list)
+        {
+            return GameRun.Field<List<System.Text.StringBuilder>>(hud, list)[0].ToString();
+        }
+
+        static bool Near(Color c, Color to)
+        {
+            return Math.Abs(c.R - to.R) < 12 && Math.Abs(c.G - to.G) < 12 && Math.Abs(c.B - to.B) < 12;
+        }
+
+        static int CountPixels(GameRun run, Vector3 world, int half, Func<Color, bool> match)
+        {
+            Camera camera = run.Service<CameraInterface>().GetCamera;
+            Vector3 screen = run.GraphicsDevice.Viewport.Project(world, camera.projection, camera.view, Matrix.Identity);
+            return CountPixels(run, new Vector2(screen.X, screen.Y), half, match);
+        }
+
+        // Counts the pixels around a point of the screen that match, in the frame the game has
+        // drawn (the harness steps after all of the game's drawing).
+        static int CountPixels(GameRun run, Vector2 at, int half, Func<Color, bool> match)
+        {
+            GraphicsDevice device = run.GraphicsDevice;
+            Rectangle box = Rectangle.Intersect(new Rectangle((int)at.X - half, (int)at.Y - half, 2 * half, 2 * half),
+                new Rectangle(0, 0, device.PresentationParameters.BackBufferWidth, device.PresentationParameters.BackBufferHeight));
+            if (box.Width <= 0 || box.Height <= 0)
+                return 0;
+            Color[] pixels = new Color[box.Width * box.Height];
+            device.GetBackBufferData(box, pixels, 0, pixels.Length);
+            return pixels.Count(match);
+        }
+    }
+}
