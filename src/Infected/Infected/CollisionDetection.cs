@@ -34,7 +34,7 @@ namespace Infected
                 soundTimer = 0;
             }
 
-            if (friendlyBacterias == 20)
+            if (friendlyBacterias >= 20)
                 areaCleared = true;
 
             if (playersAreClose && (introLock == 0))

@@ -838,6 +838,7 @@ namespace Infected
                     hurtTimer = TimeSpan.Zero;
                     hurt = false;
                     done = true;
+                    justLanded = true; // lands even if the clip is shorter than the shake, or the intro never ends
                 }
             }
 
