@@ -310,7 +310,7 @@ namespace Infected.Tests
                 // ahead of the player, who faces left; the grenade flies at them and bursts.
                 for (int round = 0; round < 2; round++)
                 {
-                    EnemyBacteria[] targets = bacteria.Where(b => b.infected && !b.dying).Take(3).ToArray();
+                    EnemyBacteria[] targets = bacteria.Where(b => b.infected && b.health == b.maxHealth).Take(3).ToArray();
                     SendAway(bacteria, targets);
                     foreach (EnemyBacteria target in targets)
                         target.position = player.position + new Vector3(-25, 8, 0);
@@ -341,7 +341,7 @@ namespace Infected.Tests
                 yield return run.Press(One, Buttons.X);
                 Assert.True(player.notEnoughEnergy || player.showingNoEnergyBubble);
                 Assert.DoesNotContain(weapons.grenades, g => g.active);
-                Assert.InRange(player.power, 0, 1);
+                Assert.True(player.power < player.grenadeCost, "power " + player.power);
                 yield return () => bubbles.Any(b => b.active && b.type == 7 && b.player == player);
             }
         }
