@@ -10,6 +10,9 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
+// The tests share one X display and its keyboard: one game at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Infected.Tests
 {
     // Starts Game1 the way Program.Main does (with the gamepad stand-in joined) and runs a
