@@ -14,9 +14,8 @@ namespace Infected.Tests
     // itself, it stands in for the fighting.
     public class BossAndLevelTests
     {
-        // Job 16, two players: each gains the primary quest, with its card, and finishes it, with
-        // its reward card. (The secondary quest from the quest item is not covered: its goal was
-        // seen to stay unset in one run, not yet understood.)
+        // Job 16, two players: each gains the primary quest, then the secondary one from the quest
+        // item, and a card shows when each is gained and when each is done.
         [Fact]
         public void QuestsAreGainedAndDoneWithTheirCards()
         {
@@ -32,10 +31,44 @@ namespace Infected.Tests
                 Player p2 = run.Service<PlayerManagerInterface>().GetPlayers[1];
                 Func<string, int> card = name => GameRun.Field<int>(gameManager, name);
 
+                // From level 2 on the game asks for a secondary quest item whenever a player has
+                // no secondary quest; ask in level 1 rather than beat a boss first.
+                collision.inactiveQu = true;
+
                 // A few seconds in, both players gain the first primary quest (cure 10 bacteria).
                 yield return () => p1.pQuestGained && p2.pQuestGained && card("guiPQuestFeedbackTimer") > 0;
                 Assert.Equal(1, p1.pQuest);
                 Assert.Equal(1, p2.pQuest);
+
+                // The quest item appears; player 1 reaches it (it may come down on any ledge) and
+                // both gain the secondary quest it draws.
+                PowerUp item = collision.powerUps.quest;
+                yield return () =>
+                {
+                    p1.health = p1.maxHealth;
+                    p2.health = p2.maxHealth;
+                    if (item.active)
+                        p1.position = item.position;
+                    return p1.sQuestGained && p2.sQuestGained && card("guiSQuestFeedbackTimer") > 0;
+                };
+                Assert.False(item.active);
+                Assert.Equal(p1.sQuest, p2.sQuest);
+
+                // The secondary quest's own count (coins, health packs, ... by the draw) reaches
+                // its goal: done, with its card. (Quest 2 turns into quest 3 on its first frame,
+                // with a goal of its own, so the count follows the goal.)
+                // The bacteria keep biting meanwhile; the players are kept well so the game goes on.
+                yield return () =>
+                {
+                    foreach (Player p in new[] { p1, p2 })
+                    {
+                        p.health = p.maxHealth;
+                        if (p.sQuestGained)
+                            p.sQuestConvertCount = p.sQuestGoal;
+                    }
+                    return p1.sQuestFinished && p2.sQuestFinished && card("guiSQuestRewardFeedbackTimer") < 120;
+                };
+                Assert.False(p1.sQuestGained);
 
                 // The players cure 10 bacteria: the primary quest is done, with its card.
                 foreach (EnemyBacteria bacterium in enemies.GetEnemyBacList.Take(10))

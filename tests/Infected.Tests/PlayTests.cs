@@ -383,9 +383,10 @@ namespace Infected.Tests
             }
         }
 
-        // Job 15: medpacks, energy, coins and quest items drop in and are picked up.
+        // Job 15: medpacks, energy and coins drop in and are picked up (the quest item, with
+        // the secondary quest it gives, is in BossAndLevelTests' quest test).
         [Fact]
-        public void PowerUpsAndAQuestItemDropInAndArePickedUp()
+        public void PowerUpsDropInAndArePickedUp()
         {
             GameRun.Play(Script);
 
@@ -398,43 +399,42 @@ namespace Infected.Tests
                 // No bites while the drops come (every 4 s or so, of a random kind).
                 SendAway(run.Service<EnemyManagerInterface>().GetEnemyBacList);
                 Dictionary<PowerUp, float> appearedAt = new Dictionary<PowerUp, float>();
-
-                player.health = player.maxHealth / 2;
-                yield return PickUp(powerUps.medpack, "FULL HEALTH");
-                Assert.Equal(player.maxHealth, player.health);
-
-                player.power = 10;
-                yield return PickUp(powerUps.energypack, "FULL ENERGY");
-                Assert.InRange(player.power, 99, 100);
-
-                int points = player.points;
-                yield return PickUp(powerUps.coin, "+ 100 points");
-                Assert.Equal(points + 100, player.points);
-                Assert.Equal(1, player.coinsCollected);
-
-                yield return PickUp(powerUps.quest, "New Quest!");
-                Assert.True(player.sQuestGained);
-
-                // Each appears high up and falls; the player is put where it is and catches it.
-                IEnumerable<object> PickUp(PowerUp powerUp, string text)
+                Dictionary<PowerUp, string> texts = new Dictionary<PowerUp, string>
                 {
+                    { powerUps.medpack, "FULL HEALTH" }, { powerUps.energypack, "FULL ENERGY" },
+                    { powerUps.coin, "+ 100 points" },
+                };
+
+                // They come at random, one every 4 s or so: each is caught as it comes.
+                while (texts.Count > 0)
+                {
+                    PowerUp powerUp = null;
+                    run.WaitSeconds = 120;
                     yield return () =>
                     {
-                        // From level 2 on, CollisionDetection asks for a quest item every frame
-                        // while the players have no secondary quest; level 1 brings only power-ups.
-                        collision.inactiveQu = !player.sQuestGained;
                         foreach (PowerUp drop in powerUps.puList.Where(p => p.active && !appearedAt.ContainsKey(p)))
                             appearedAt[drop] = drop.position.Y;
-                        return powerUp.active;
+                        return (powerUp = texts.Keys.FirstOrDefault(p => p.active)) != null;
                     };
+                    // Each appears high up and falls; the player is put where it is and catches it.
                     Assert.True(appearedAt[powerUp] >= 100, "it appeared at height " + appearedAt[powerUp]);
                     Assert.True(powerUp.position.Y < appearedAt[powerUp] || powerUp.falling);
+                    player.health = player.maxHealth / 2;
+                    player.power = 10;
+                    int points = player.points;
                     yield return () =>
                     {
                         if (powerUp.active)
                             player.position = powerUp.position;
-                        return Shows(run, text);
+                        return Shows(run, texts[powerUp]);
                     };
+                    if (powerUp == powerUps.medpack)
+                        Assert.Equal(player.maxHealth, player.health);
+                    else if (powerUp == powerUps.energypack)
+                        Assert.InRange(player.power, 99, 100);
+                    else
+                        Assert.True(points + 100 == player.points && player.coinsCollected > 0);
+                    texts.Remove(powerUp);
                 }
             }
         }
