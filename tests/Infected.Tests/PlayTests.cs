@@ -281,6 +281,86 @@ namespace Infected.Tests
             }
         }
 
+        // Issue 6: each other ability, selected and used with X, does its part: the ammo that
+        // the shooting reads, the thrown bombs and nuke, jolt and the dashes (which move the
+        // player and take their power), juice (heals over time), boost (full power and speed),
+        // spikeball (rolls on power until X again) and berserk (grows the player).
+        [Fact]
+        public void EachAbilityUsedWithXDoesItsPart()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0);
+                Player player = run.Service<PlayerManagerInterface>().GetPlayers[0];
+                WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
+                SendAway(run.Service<EnemyManagerInterface>().GetEnemyBacList);
+                int power = 0;
+
+                IEnumerable<object> Use(string ability)
+                {
+                    player.abilityList.Clear();
+                    player.abilityList.Add(ability);
+                    player.currentAbility = 0;
+                    player.power = player.maxPower;
+                    power = player.power;
+                    yield return run.Press(One, Buttons.X);
+                }
+
+                foreach (string ammo in new[] { "stun ammo", "poison ammo", "piercing ammo" })
+                {
+                    yield return Use(ammo);
+                    Assert.Equal(new[] { ammo == "stun ammo", ammo == "poison ammo", ammo == "piercing ammo" },
+                        new[] { player.stunammo, player.poisonammo, player.piercingammo });
+                    Assert.InRange(player.power, power - player.grenadeCost, power - player.grenadeCost + 1);
+                }
+
+                foreach ((string bomb, int type) in new[] { ("poison bomb", 1), ("stun bomb", 2), ("nuke", 4) })
+                {
+                    yield return Use(bomb);
+                    Assert.True(weapons.grenades.Any(g => g.active && g.grenadeType == type && g.playerNumber == 1), bomb);
+                    Assert.InRange(player.power, 0, power - (bomb == "nuke" ? player.nukeCost : player.grenadeCost) + 1);
+                    yield return () => !weapons.grenades.Any(g => g.active) && !player.throwGrenade;
+                }
+
+                Vector3 start = player.position;
+                yield return Use("jolt");
+                yield return () => !player.jolt;
+                Assert.True(Math.Abs(player.position.X - start.X) >= 10, "jolt left the player at " + player.position.X);
+
+                run.Pads.Set(One, Buttons.LeftThumbstickLeft, true);
+                foreach ((string dash, int cost) in new[] { ("dash", 20), ("toxic dash", 40) })
+                {
+                    player.position = start;
+                    yield return Use(dash);
+                    Assert.True(player.dash || player.toxicDash, dash);
+                    yield return () => !player.dash && !player.toxicDash;
+                    Assert.InRange(player.power, power - cost - 2, power - cost + 2);
+                }
+                run.Pads.Set(One, Buttons.LeftThumbstickLeft, false);
+
+                player.health = player.maxHealth / 2;
+                yield return Use("juice");
+                Assert.True(player.juice && player.supporting);
+                yield return () => player.health > player.maxHealth / 2 + 20;
+
+                yield return Use("boost");
+                player.power = 10;
+                yield return () => player.power == 100 && player.speed == 1.0f;
+
+                yield return Use("spikeball");
+                Assert.True(player.spikeBall && player.abilityID == 4);
+                yield return run.Press(One, Buttons.X);
+                Assert.False(player.spikeBall);
+
+                float scale = player.baseScale;
+                yield return Use("berserk");
+                Assert.True(player.berserk);
+                yield return () => player.baseScale > scale;
+            }
+        }
+
         // Issue 6: frag grenades fly and burst into shrapnel that hurts the bacteria around,
         // again and again; with too little power the no-energy bubble shows instead.
         [Fact]
