@@ -239,12 +239,7 @@ namespace Infected.Tests
                 // A physical level (V key) unlocks the charge, four electric ones (N) jolt and heal.
                 player.xpPhysical += (int)player.xpNextLvl;
                 yield return () => player.levelPhysical == 1;
-                for (int i = 0; i < 4; i++)
-                {
-                    player.xpElectric += (int)player.xpNextLvl;
-                    int level = i + 1;
-                    yield return () => player.levelElectric == level;
-                }
+                yield return GainLevels(player, xp => player.xpElectric += xp, () => player.levelElectric, 4);
                 Assert.Equal(new[] { "charge", "jolt", "heal" }, player.abilityList);
                 Assert.Equal(0, player.currentAbility);
 
@@ -377,12 +372,7 @@ namespace Infected.Tests
                 List<DingBubble> bubbles = GameRun.Field<List<DingBubble>>(run.Component<GameManager>(), "dingBubbleList");
 
                 // Four radiation levels (M key) unlock dash, then the grenade at level 3.
-                for (int i = 0; i < 4; i++)
-                {
-                    player.xpRadiation += (int)player.xpNextLvl;
-                    int level = i + 1;
-                    yield return () => player.levelRadiation == level;
-                }
+                yield return GainLevels(player, xp => player.xpRadiation += xp, () => player.levelRadiation, 4);
                 yield return run.Press(One, Buttons.DPadRight);
                 Assert.Equal("grenade", player.abilityList[player.currentAbility]);
 
@@ -439,12 +429,7 @@ namespace Infected.Tests
                 WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
 
                 // Four poison levels (B key) unlock toxic dash, then the poison tower at level 3.
-                for (int i = 0; i < 4; i++)
-                {
-                    player.xpPoison += (int)player.xpNextLvl;
-                    int level = i + 1;
-                    yield return () => player.levelPoison == level;
-                }
+                yield return GainLevels(player, xp => player.xpPoison += xp, () => player.levelPoison, 4);
                 yield return run.Press(One, Buttons.DPadRight);
                 Assert.Equal("poison tower", player.abilityList[player.currentAbility]);
 
@@ -610,6 +595,18 @@ namespace Infected.Tests
                     effect.Parameters["AmbientColor"].SetValue(color);
                     effect.Parameters["DiffuseColor"].SetValue(color);
                 }
+            }
+        }
+
+        // Gives the player an element's XP one level at a time up to toLevel (as GameManager's V/B/N/M
+        // keys do), waiting for each level.
+        static IEnumerable<object> GainLevels(Player player, Action<int> addXp, Func<int> level, int toLevel)
+        {
+            for (int target = level() + 1; target <= toLevel; target++)
+            {
+                addXp((int)player.xpNextLvl);
+                int next = target;
+                yield return () => level() == next;
             }
         }
 
