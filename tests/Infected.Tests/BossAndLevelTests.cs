@@ -157,6 +157,7 @@ namespace Infected.Tests
                 Player p1 = run.Service<PlayerManagerInterface>().GetPlayers[0];
                 Player p2 = run.Service<PlayerManagerInterface>().GetPlayers[1];
                 EnemyBoss boss = enemies.GetEnemyBoss[0];
+                PlayTests.HudLiesOnScreen(run);
 
                 yield return BeatTheBoss(run);
 
@@ -179,6 +180,7 @@ namespace Infected.Tests
                 // The scoreboard's winners (player 1 cured all, ties go to the first) get 100
                 // points a table; A from both closes it.
                 yield return () => collision.score.active && collision.score.done;
+                ScoreboardLiesOnScreen(run, collision.score);
                 Assert.True(p1.points - p1Points >= 1100 + 300, "player 1 won " + (p1.points - p1Points) + " points in the quiz and on the scoreboard");
                 Assert.Equal(p2Points, p2.points);
                 yield return Hold(run, PlayerIndex.One, Buttons.A, () => collision.pressed[0]);
@@ -401,6 +403,30 @@ namespace Infected.Tests
             };
             for (int i = 0; i < x.Length; i++)
                 run.Pads.SetStick((PlayerIndex)i, false, Vector2.Zero);
+        }
+
+        // Issue 13: the scoreboard's headers, each player's numbers and "press A" lie inside the screen.
+        static void ScoreboardLiesOnScreen(GameRun run, Score score)
+        {
+            Rectangle screen = run.GraphicsDevice.Viewport.Bounds;
+            SpriteFont font = GameRun.Field<SpriteFont>(score, "font");
+            float scale = GameRun.Field<float>(score, "scale");
+            void Inside(string field, Vector2 at, string text)
+            {
+                Vector2 size = font.MeasureString(text) * scale;
+                Assert.True(screen.Contains(new Rectangle((int)at.X, (int)at.Y, (int)Math.Ceiling(size.X), (int)Math.Ceiling(size.Y))),
+                    field + " '" + text + "' at " + at + " leaves the screen " + screen);
+            }
+
+            Inside("headerConvertedPos", GameRun.Field<Vector2>(score, "headerConvertedPos"), GameRun.Field<string>(score, "strMostEnemiesConverted"));
+            Inside("headerCollectedPos", GameRun.Field<Vector2>(score, "headerCollectedPos"), GameRun.Field<string>(score, "strMostCollected"));
+            Inside("headerHealedPos", GameRun.Field<Vector2>(score, "headerHealedPos"), GameRun.Field<string>(score, "strMostHealed"));
+            Inside("aToContinuePos", GameRun.Field<Vector2>(score, "aToContinuePos"), GameRun.Field<string>(score, "strPressA"));
+            foreach (int player in score.playerOrder)
+            {
+                foreach (string numbers in new[] { "convertedPosArray", "collectedPosArray", "healedPosArray" })
+                    Inside(numbers, GameRun.Field<Vector2[]>(score, numbers)[player], "100");
+            }
         }
 
         // Holds a pad's button until the game has acted on it, then lets go until the game sees it

@@ -328,8 +328,9 @@ namespace Infected.Tests
                 foreach ((string dash, int cost) in new[] { ("dash", 20), ("toxic dash", 40) })
                 {
                     player.position = start;
+                    // The dash may be over by the time the press is released on a busy machine:
+                    // the power it took shows that it ran (Player.Update takes it 0.1 s into a dash).
                     yield return Use(dash);
-                    Assert.True(player.dash || player.toxicDash, dash);
                     yield return () => !player.dash && !player.toxicDash;
                     Assert.InRange(player.power, power - cost - 2, power - cost + 2);
                 }
@@ -518,6 +519,7 @@ namespace Infected.Tests
                 EnemyBoss boss = run.Service<EnemyManagerInterface>().GetEnemyBoss[0];
                 GameManager hud = run.Component<GameManager>();
                 List<DingBubble> bubbles = GameRun.Field<List<DingBubble>>(hud, "dingBubbleList");
+                HudLiesOnScreen(run);
 
                 // A bite: the health text and a red damage number over the player.
                 Item number = null;
@@ -547,6 +549,78 @@ namespace Infected.Tests
                 yield return () => GameRun.Field<string>(hud, "strBossHealth")
                     == "BOSS  " + (boss.health - (boss.maxHealth - boss.initialHealth)) + " / " + boss.initialHealth;
             }
+        }
+
+        // Issue 13: each joined player's name, health, score, health and energy bars and weapon
+        // level boxes, the quest progress and the boss bar lie inside the screen, as GameManager
+        // lays them out on its player boxes; the texts are about as high as the names over the
+        // players, and a name ends before the health begins.
+        internal static void HudLiesOnScreen(GameRun run)
+        {
+            GameManager hud = run.Component<GameManager>();
+            Rectangle screen = run.GraphicsDevice.Viewport.Bounds;
+            SpriteFont font = GameRun.Field<SpriteFont>(hud, "guiFont");
+            float guiScale = GameRun.Field<float>(hud, "guiScale");
+            float worldScale = GameRun.Field<float>(hud, "worldScale");
+            float otherText = GameRun.Field<SpriteFont>(hud, "regenerationFont").LineSpacing * worldScale;
+
+            void Inside(string what, Vector2 at, Vector2 size)
+            {
+                Assert.True(screen.Contains(new Rectangle((int)at.X, (int)at.Y, (int)Math.Ceiling(size.X), (int)Math.Ceiling(size.Y))),
+                    what + " at " + at + ", " + size + " in size, leaves the screen " + screen);
+            }
+            Vector2 Text(string what, Vector2 at, string text, float scale)
+            {
+                Vector2 size = font.MeasureString(text) * scale;
+                Inside(what + " '" + text + "'", at, size);
+                Assert.InRange(size.Y, otherText / 2, otherText * 2);
+                return size;
+            }
+            List<Vector2> Positions(string list)
+            {
+                return GameRun.Field<List<Vector2>>(hud, list);
+            }
+
+            List<Player> players = run.Service<PlayerManagerInterface>().GetPlayers;
+            Vector2 bar = new Vector2(GameRun.Field<int>(hud, "barWidth"), GameRun.Field<int>(hud, "barHeight"));
+            Vector2 powerBar = new Vector2(GameRun.Field<int>(hud, "barWidthPower") + 3, bar.Y);
+            Rectangle weaponBox = GameRun.Field<Rectangle>(hud, "guiWeaponRect");
+            for (int i = 0; i < 4; i++)
+            {
+                if (!players[i].isPlaying)
+                    continue;
+                Vector2 name = Text("name", Positions("playerNamePos")[i], GameRun.Field<string[]>(hud, "playerNames")[i], guiScale * 1.1f);
+                Vector2 health = Positions("playerHealthPos")[i];
+                Text("health", health, GameRun.Field<List<System.Text.StringBuilder>>(hud, "pStrHealthList")[i].ToString(), guiScale * 1.1f);
+                Assert.True(Positions("playerNamePos")[i].X + name.X <= health.X, "the name runs into the health");
+                Text("score", Positions("playerLevelPos")[i], "123456", guiScale * 1.1f);
+                Inside("health bar", Positions("guiHealthBarPos")[i], bar);
+                Inside("energy bar", Positions("playerPowerPos")[i], powerBar);
+                // Four weapon boxes 0.7 of a box apart, the current one 1.25 times as large, each
+                // with its level number inside.
+                Vector2 weapons = Positions("guiPos")[i] + GameRun.Field<Vector2>(hud, "guiWeaponPos");
+                Inside("weapon boxes", weapons, new Vector2(weaponBox.Width * (3 * 0.7f + 1.25f), weaponBox.Height * 1.25f));
+                Vector2 level = GameRun.Field<Vector2>(hud, "guiLevelPos");
+                Vector2 number = Text("weapon level", weapons + new Vector2(weaponBox.Width * 3 * 0.7f, 0) + level, "10", guiScale * 1.3f);
+                Assert.True(level.X + number.X <= weaponBox.Width * 1.25f && level.Y + number.Y <= weaponBox.Height * 1.25f, "the level number leaves its box");
+            }
+
+            // Quest progress: the count, a slash and the goal, placed as GameManager places them.
+            foreach (string progress in new[] { "questPriProgPos", "questSecProgPos" })
+            {
+                Vector2 at = GameRun.Field<Vector2>(hud, progress);
+                Vector2 count = Text("quest progress", at, "40", guiScale * 1.4f);
+                Inside("quest goal", at, new Vector2(font.MeasureString("40").X * worldScale + GameRun.Field<float>(hud, "slashLength") + count.X, count.Y));
+            }
+
+            // The boss bar, its text and the boss's name on its portrait.
+            Vector2 bossBar = GameRun.Field<Vector2>(hud, "bossBarPos");
+            Inside("boss bar", bossBar, new Vector2(GameRun.Field<int>(hud, "bossBarMaxLength"), GameRun.Field<int>(hud, "bossBarHeight")));
+            font = GameRun.Field<SpriteFont>(hud, "playerScoreFont");
+            Text("boss health", bossBar + new Vector2(30, 5) * worldScale, "BOSS  1000 / 1000", worldScale * 1.1f);
+            Text("boss name", GameRun.Field<Vector2>(hud, "levelNumberPos"), GameRun.Field<string>(hud, "bossName"), worldScale);
+            Rectangle portrait = GameRun.Field<Rectangle>(hud, "guiBossRect");
+            Inside("boss portrait", new Vector2(portrait.X, portrait.Y), new Vector2(portrait.Width, portrait.Height));
         }
 
         // Issue 7: each joined player is drawn, with the gear of its weapon. The test colours the

@@ -28,7 +28,7 @@ namespace PlaceholderContent
             ["LevelNumberFont"] = (48, true),
             ["AbilityFont"] = (24, false),
             ["LevelUpFont"] = (36, true),       // floating "level up" texts
-            ["PlayerGuiFont"] = (28, false),    // health and energy in the player boxes
+            ["PlayerGuiFont"] = (36, false),    // player boxes (scaled with them), damage numbers
             ["Arial"] = (16, false),            // Game1's debug text
             ["New"] = (20, false),
         };

@@ -1,7 +1,7 @@
 // Placeholder content for Infected: the game's art doesn't exist, so this writes a stand-in .xnb
 // for every asset that the code loads through Content.Load<T>("name"), found by scanning the
 // game's sources (the list follows the code). Every placeholder is blank, silent or simple by
-// design: textures are 64x64 and fully transparent, sound effects are 0.1 s of silence, songs
+// design: textures are fully transparent (64x64, or the size the code lays out by, see TextureSizes), sound effects are 0.1 s of silence, songs
 // play a 0.1 s silent Ogg Vorbis, fonts are printable ASCII rasterised from DejaVu Sans, and
 // models are a lit cube (with animation data where the code animates them).
 // The files are in the form MonoGame 3.8 DesktopGL reads (see shared/notes/xnb.md).
@@ -58,7 +58,8 @@ namespace PlaceholderContent
                 switch (asset.Type)
                 {
                     case "Texture2D":
-                        xnb.Texture(64, 64, new byte[64 * 64 * 4]);
+                        (int Width, int Height) size = TextureSize(asset.Name);
+                        xnb.Texture(size.Width, size.Height, new byte[size.Width * size.Height * 4]);
                         break;
                     case "SoundEffect":
                         WriteSilence(xnb);
@@ -84,6 +85,55 @@ namespace PlaceholderContent
                 summary.Append(" " + count.Value + " " + count.Key);
             Console.WriteLine(summary + " into " + outDir);
             return 0;
+        }
+
+        // Pictures that the code lays text or other pictures out on, by their pixel size and
+        // offsets drawn on the real picture: each gets a size that fits those offsets (the first
+        // prefix that matches; every other texture is 64x64).
+        static readonly (string Prefix, int Width, int Height)[] TextureSizes =
+        {
+            // GameManager.SetUpGui: a player's box is a fifth of the screen wide; on it the name
+            // (250,45) and health (right edge at 580) sit on the health bar (225,40 to 650,100),
+            // the energy bar reaches 686, the score is at (50,170) and the weapon boxes start at
+            // (245,143); the player's colour lies behind (45,-10).
+            ("Textures/gui/UI_player", 180, 180),
+            ("Textures/gui/UI_", 700, 320),
+            // Weapon boxes, drawn at 0.65 (the current one 0.8125) of this with the level
+            // number at (45,75) (or (45,100)) inside.
+            ("Textures/gui/levelbox", 190, 210),
+            ("Textures/gui/Levelbox_", 190, 210),
+            // Quest cards, 1.375 player boxes to a card: progress numbers at (574,165) and (575,240).
+            ("Textures/quests/quest_pri_", 512, 256),
+            ("Textures/quests/quest_sec_", 512, 256),
+            // The boss portrait at the bottom: the boss's name at (230,60), the bar from (220,125)
+            // 595 long and 70 high. The scoreboard runs from the weapon boxes down to its top.
+            ("Textures/boss/Boss_", 900, 220),
+            // A scoreboard column per player box, about twice as high as wide.
+            ("Textures/scoreboard/scoreboard_win", 180, 180),
+            ("Textures/scoreboard/scoreboard_fail", 240, 120),
+            ("Textures/scoreboard/scoreboard", 240, 500),
+            // Speech bubbles over a player: the shop draws a 64-pixel button at (80,85) inside;
+            // the quiz's answer bubbles are sized from answer_true, GameManager's prompts from helpMe.
+            ("Textures/quiz/answer_", 224, 240),
+            ("Textures/quiz/pratbubbla_", 224, 240),
+            ("Textures/pratbubbla", 224, 240),
+            // New game (Menu): the weapon picture stands inside the arrows around it, the
+            // player's name above "A to join".
+            ("Textures/playerSelect/weaponmenu_arrows", 256, 448),
+            ("Textures/playerSelect/weaponmenu_", 256, 256),
+            ("Textures/playerSelect/Join", 320, 160),
+            // The story is 0.8 of the screen wide from its top, as high as story_level1's shape makes it.
+            ("Textures/stories/story_level", 1024, 384),
+        };
+
+        static (int Width, int Height) TextureSize(string name)
+        {
+            foreach ((string Prefix, int Width, int Height) size in TextureSizes)
+            {
+                if (name.StartsWith(size.Prefix, StringComparison.Ordinal))
+                    return (size.Width, size.Height);
+            }
+            return (64, 64);
         }
 
         // Every Content.Load<T>("name") in the sources, by name ('\' taken as '/'); a Load call
