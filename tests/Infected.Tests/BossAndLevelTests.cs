@@ -408,14 +408,11 @@ namespace Infected.Tests
         // Issue 13: the scoreboard's headers, each player's numbers and "press A" lie inside the screen.
         static void ScoreboardLiesOnScreen(GameRun run, Score score)
         {
-            Rectangle screen = run.GraphicsDevice.Viewport.Bounds;
             SpriteFont font = GameRun.Field<SpriteFont>(score, "font");
             float scale = GameRun.Field<float>(score, "scale");
             void Inside(string field, Vector2 at, string text)
             {
-                Vector2 size = font.MeasureString(text) * scale;
-                Assert.True(screen.Contains(new Rectangle((int)at.X, (int)at.Y, (int)Math.Ceiling(size.X), (int)Math.Ceiling(size.Y))),
-                    field + " '" + text + "' at " + at + " leaves the screen " + screen);
+                PlayTests.OnScreen(run, field + " '" + text + "'", at, font.MeasureString(text) * scale);
             }
 
             Inside("headerConvertedPos", GameRun.Field<Vector2>(score, "headerConvertedPos"), GameRun.Field<string>(score, "strMostEnemiesConverted"));

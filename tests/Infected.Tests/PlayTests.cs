@@ -558,7 +558,6 @@ namespace Infected.Tests
         internal static void HudLiesOnScreen(GameRun run)
         {
             GameManager hud = run.Component<GameManager>();
-            Rectangle screen = run.GraphicsDevice.Viewport.Bounds;
             SpriteFont font = GameRun.Field<SpriteFont>(hud, "guiFont");
             float guiScale = GameRun.Field<float>(hud, "guiScale");
             float worldScale = GameRun.Field<float>(hud, "worldScale");
@@ -566,8 +565,7 @@ namespace Infected.Tests
 
             void Inside(string what, Vector2 at, Vector2 size)
             {
-                Assert.True(screen.Contains(new Rectangle((int)at.X, (int)at.Y, (int)Math.Ceiling(size.X), (int)Math.Ceiling(size.Y))),
-                    what + " at " + at + ", " + size + " in size, leaves the screen " + screen);
+                OnScreen(run, what, at, size);
             }
             Vector2 Text(string what, Vector2 at, string text, float scale)
             {
@@ -589,10 +587,11 @@ namespace Infected.Tests
             {
                 if (!players[i].isPlaying)
                     continue;
-                Vector2 name = Text("name", Positions("playerNamePos")[i], GameRun.Field<string[]>(hud, "playerNames")[i], guiScale * 1.1f);
+                Vector2 name = Positions("playerNamePos")[i];
+                Vector2 nameSize = Text("name", name, GameRun.Field<string[]>(hud, "playerNames")[i], guiScale * 1.1f);
                 Vector2 health = Positions("playerHealthPos")[i];
                 Text("health", health, GameRun.Field<List<System.Text.StringBuilder>>(hud, "pStrHealthList")[i].ToString(), guiScale * 1.1f);
-                Assert.True(Positions("playerNamePos")[i].X + name.X <= health.X, "the name runs into the health");
+                Assert.True(name.X + nameSize.X <= health.X, "the name runs into the health");
                 Text("score", Positions("playerLevelPos")[i], "123456", guiScale * 1.1f);
                 Inside("health bar", Positions("guiHealthBarPos")[i], bar);
                 Inside("energy bar", Positions("playerPowerPos")[i], powerBar);
@@ -621,6 +620,14 @@ namespace Infected.Tests
             Text("boss name", GameRun.Field<Vector2>(hud, "levelNumberPos"), GameRun.Field<string>(hud, "bossName"), worldScale);
             Rectangle portrait = GameRun.Field<Rectangle>(hud, "guiBossRect");
             Inside("boss portrait", new Vector2(portrait.X, portrait.Y), new Vector2(portrait.Width, portrait.Height));
+        }
+
+        // Asserts that a box of this size at this point lies inside the screen.
+        internal static void OnScreen(GameRun run, string what, Vector2 at, Vector2 size)
+        {
+            Rectangle screen = run.GraphicsDevice.Viewport.Bounds;
+            Assert.True(screen.Contains(new Rectangle((int)at.X, (int)at.Y, (int)Math.Ceiling(size.X), (int)Math.Ceiling(size.Y))),
+                what + " at " + at + ", " + size + " in size, leaves the screen " + screen);
         }
 
         // Issue 7: each joined player is drawn, with the gear of its weapon. The test colours the

@@ -1,9 +1,10 @@
 // Placeholder content for Infected: the game's art doesn't exist, so this writes a stand-in .xnb
 // for every asset that the code loads through Content.Load<T>("name"), found by scanning the
 // game's sources (the list follows the code). Every placeholder is blank, silent or simple by
-// design: textures are fully transparent (64x64, or the size the code lays out by, see TextureSizes), sound effects are 0.1 s of silence, songs
-// play a 0.1 s silent Ogg Vorbis, fonts are printable ASCII rasterised from DejaVu Sans, and
-// models are a lit cube (with animation data where the code animates them).
+// design: textures are fully transparent (64x64, or the size the code lays out by, see
+// TextureSizes), sound effects are 0.1 s of silence, songs play a 0.1 s silent Ogg Vorbis,
+// fonts are printable ASCII rasterised from DejaVu Sans, and models are a lit cube (with
+// animation data where the code animates them).
 // The files are in the form MonoGame 3.8 DesktopGL reads (see shared/notes/xnb.md).
 // Usage: PlaceholderContent <game source folder> <output Content folder>
 using System;
