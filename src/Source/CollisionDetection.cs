@@ -95,7 +95,7 @@ namespace Infected
                             if (!grenadeSphereList[j].active)
                             {
                                 float timer = 10f;
-                                if (grenadeSphereList[j].grenadeType == 4)
+                                if (weaponManagerInterface.GetWeaponsGrenade[i].grenadeType == 4)
                                 {
                                     timer = 300f;
                                 }
@@ -159,55 +159,56 @@ namespace Infected
                 grenadeOwner = grenadeSphereList[index].playerNumber - 1;
                 if (grenadeSphereList[index].active)
                 {
+                    for (int p = 0; p < 4; p++)
+                    {
+                        if (grenadeSphereList[index].bs.Intersects(playerManagerInterface.GetPlayers[p].getBoundingSphere())
+                            && playerManagerInterface.GetPlayers[p].isInfected)
+                        {
+                            if (grenadeSphereList[index].grenadeType.Equals(1))
+                            {
+                                // Poison Grenade
+                                damage = playerManagerInterface.GetPlayers[grenadeOwner].poisonTowerDamage;
+                                weaponType = 3;
+                                damageColor = Values.damageColors[2];
+                                ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
+                                playerManagerInterface.GetPlayers[p].Injure(damage);
+                            }
+                            else if (grenadeSphereList[index].grenadeType.Equals(2))
+                            {
+                                // Electric Grenade
+                                weaponType = 2;
+                                damageColor = Values.damageColors[1];
+                                damage = playerManagerInterface.GetPlayers[grenadeOwner].stunGrenadeDamage;
+                                ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
+                                playerManagerInterface.GetPlayers[p].Injure(damage);
+                                playerManagerInterface.GetPlayers[p].stunned = true;
+                                spriteEffect.ActivateElectricStartAndEnd(playerManagerInterface.GetPlayers[p].position);
+                            }
+                            else if (grenadeSphereList[index].grenadeType.Equals(5))
+                            {
+                                //Poison Grenade Tower
+                                weaponType = 3;
+                                damageColor = Values.damageColors[2];
+                                damage = playerManagerInterface.GetPlayers[grenadeOwner].poisonTowerDamage;
+                                ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
+                                playerManagerInterface.GetPlayers[p].Injure(damage);
+                            }
+                            else if (grenadeSphereList[index].grenadeType.Equals(6))
+                            {
+                                //Grenade Tower
+                                weaponType = 4;
+                                damageColor = Values.damageColors[3];
+                                damage = playerManagerInterface.GetPlayers[grenadeOwner].grenadeDamage;
+                                ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
+                                playerManagerInterface.GetPlayers[p].Injure(damage);
+                            }
+
+                        }
+                    }
                     for (int j = 0; j < enemyManagerInterface.GetEnemyBacList.Count; j++)
                     {
                         for (int p = 0; p < 4; p++)
                         {
-                            if (grenadeSphereList[index].bs.Intersects(playerManagerInterface.GetPlayers[p].getBoundingSphere())
-                                && playerManagerInterface.GetPlayers[p].isInfected)
-                            {
-                                if (grenadeSphereList[index].grenadeType.Equals(1))
-                                {
-                                    // Poison Grenade
-                                    damage = playerManagerInterface.GetPlayers[grenadeOwner].poisonTowerDamage;
-                                    weaponType = 3;
-                                    damageColor = Values.damageColors[2];
-                                    ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
-                                    playerManagerInterface.GetPlayers[p].Injure(damage);
-                                }
-                                else if (grenadeSphereList[index].grenadeType.Equals(2))
-                                {
-                                    // Electric Grenade
-                                    weaponType = 2;
-                                    damageColor = Values.damageColors[1];
-                                    damage = playerManagerInterface.GetPlayers[grenadeOwner].stunGrenadeDamage;
-                                    ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
-                                    playerManagerInterface.GetPlayers[p].Injure(damage);
-                                    playerManagerInterface.GetPlayers[p].stunned = true;
-                                    spriteEffect.ActivateElectricStartAndEnd(playerManagerInterface.GetPlayers[p].position);
-                                }
-                                else if (grenadeSphereList[index].grenadeType.Equals(5))
-                                {
-                                    //Poison Grenade Tower
-                                    weaponType = 3;
-                                    damageColor = Values.damageColors[2];
-                                    damage = playerManagerInterface.GetPlayers[grenadeOwner].poisonTowerDamage;
-                                    ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
-                                    playerManagerInterface.GetPlayers[p].Injure(damage);
-                                }
-                                else if (grenadeSphereList[index].grenadeType.Equals(6))
-                                {
-                                    //Grenade Tower
-                                    weaponType = 4;
-                                    damageColor = Values.damageColors[3];
-                                    damage = playerManagerInterface.GetPlayers[grenadeOwner].grenadeDamage;
-                                    ActivateDamageItem(playerManagerInterface.GetPlayers[p].position, damage, damageColor);
-                                    playerManagerInterface.GetPlayers[p].Injure(damage);
-                                }
-
-                            }
-
-
                             if (grenadeSphereList[index].bs.Intersects(enemyManagerInterface.GetEnemyBacList[j].getBoundingSphere())
                                 && enemyManagerInterface.GetEnemyBacList[j].infected
                                 && enemyManagerInterface.GetEnemyBacList[j].grenadeNumber != index
@@ -348,24 +349,23 @@ namespace Infected
                                 }
                             }
                         }
+                    }
+                    if (grenadeSphereList[index].grenadeType.Equals(3) && !grenadeSphereList[index].exploded)
+                    {
+                        weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
+                            new Microsoft.Xna.Framework.Vector3(2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                        weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
+                            new Microsoft.Xna.Framework.Vector3(4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                        weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
+                            new Microsoft.Xna.Framework.Vector3(6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
 
-                        if (grenadeSphereList[index].grenadeType.Equals(3) && !grenadeSphereList[index].exploded)
-                        {
-                            weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                                new Microsoft.Xna.Framework.Vector3(2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
-                            weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                                new Microsoft.Xna.Framework.Vector3(4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
-                            weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                                new Microsoft.Xna.Framework.Vector3(6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
-
-                            weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                                new Microsoft.Xna.Framework.Vector3(-2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
-                            weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                                new Microsoft.Xna.Framework.Vector3(-4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
-                            weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                                new Microsoft.Xna.Framework.Vector3(-6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
-                            grenadeSphereList[index].exploded = true;
-                        }
+                        weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
+                            new Microsoft.Xna.Framework.Vector3(-2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                        weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
+                            new Microsoft.Xna.Framework.Vector3(-4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                        weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
+                            new Microsoft.Xna.Framework.Vector3(-6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                        grenadeSphereList[index].exploded = true;
                     }
 
                     if (enemyManagerInterface.GetEnemyBoss.Count > 0 &&

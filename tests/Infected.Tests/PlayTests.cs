@@ -357,6 +357,41 @@ namespace Infected.Tests
             }
         }
 
+        // Issue 17: a bomb's burst hurts an infected teammate in it once, however many
+        // bacteria there are (it was once per bacterium).
+        [Fact]
+        public void ABombBurstHurtsAnInfectedTeammateOnce()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0, 0);
+                List<Player> players = run.Service<PlayerManagerInterface>().GetPlayers;
+                WeaponManager weapons = run.Service<WeaponManagerInterface>().GetWeaponManager;
+                SendAway(run.Service<EnemyManagerInterface>().GetEnemyBacList);
+                Player thrower = players[0], infected = players[1];
+                infected.isInfected = true;
+                thrower.abilityList.Clear();
+                thrower.abilityList.Add("poison bomb");
+                thrower.currentAbility = 0;
+                thrower.power = thrower.maxPower;
+                run.Pads.Set(One, Buttons.X, true);
+                WeaponGrenade grenade = null;
+                yield return () => (grenade = weapons.grenades.FirstOrDefault(g => g.active)) != null;
+                run.Pads.Set(One, Buttons.X, false);
+                // The teammate keeps up with the bomb till it bursts.
+                yield return () =>
+                {
+                    infected.position = grenade.position;
+                    return !grenade.active;
+                };
+                yield return run.Frames(10);
+                Assert.True(infected.isInfected);
+                Assert.Equal(infected.maxHealth - thrower.poisonTowerDamage, infected.health);
+            }
+        }
+
         // Issue 6: frag grenades fly and burst into shrapnel that hurts the bacteria around,
         // again and again; with too little power the no-energy bubble shows instead.
         [Fact]

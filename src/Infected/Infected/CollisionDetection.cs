@@ -151,7 +151,7 @@ namespace Infected
             {
                 electricBBList[i].lifetime--;
                 if (electricBBList[i].lifetime < 0)
-                    electricBBList.RemoveAt(i);
+                    electricBBList.RemoveAt(i--);
             }
             #endregion
             #endregion

@@ -19,7 +19,7 @@ namespace Infected
         /// </summary>
         private void CheckCollision(GameTime gameTime)
         {
-            float elapsedMilliseconds = gameTime.ElapsedGameTime.Milliseconds;
+            float elapsedMilliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             
             #region Sucked-in boss affects Sprite Effects
             if (enemyManagerInterface.GetEnemyBoss[0].bossType == 7)
@@ -1419,7 +1419,7 @@ namespace Infected
 
                     if (splashBoundingSphereTimer > 1000)
                     {
-                        splash.RemoveAt(i);
+                        splash.RemoveAt(i--);
                     }
                 }
             }
@@ -1501,8 +1501,8 @@ namespace Infected
             {
                 if (enemyManagerInterface.GetEnemyBacList[i].health < 1)
                 {
-                    enemydying += (int)elapsedMilliseconds;
-                    if (enemydying > 600)
+                    enemyManagerInterface.GetEnemyBacList[i].dyingTime += (int)elapsedMilliseconds;
+                    if (enemyManagerInterface.GetEnemyBacList[i].dyingTime > 600)
                     {
                         killedList.Add(enemyManagerInterface.GetEnemyBacList[i]);
                         enemyManagerInterface.GetEnemyBacList[i].damageByPlayer.CopyTo(enemyManagerInterface.GetEnemyBacList[i].damageByPlayerOld, 0);
@@ -1562,7 +1562,7 @@ namespace Infected
 
                         enemyKillsForHealth++;
 
-                        enemydying = 0;
+                        enemyManagerInterface.GetEnemyBacList[i].dyingTime = 0;
                         enemyManagerInterface.GetEnemyBacList[i].health = enemyManagerInterface.GetEnemyBacList[i].maxHealth;
                         enemyManagerInterface.GetEnemyBacList[i].poisoned = false;
                         enemyManagerInterface.GetEnemyBacList[i].injured = false;

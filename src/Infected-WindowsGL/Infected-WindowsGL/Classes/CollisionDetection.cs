@@ -372,7 +372,7 @@ namespace Infected
                         if (bS.Intersects(bbLevel[q]))
                         {
                             weaponManagerInterface.GetBullets[k].active = false;
-                            return;
+                            break;
                         }
                     }
 
@@ -382,7 +382,7 @@ namespace Infected
                         if (bS.Intersects(bbLevelBoss[q]))
                         {
                             weaponManagerInterface.GetBullets[k].active = false;
-                            return;
+                            break;
                         }
                     }
                        
@@ -392,7 +392,7 @@ namespace Infected
                         if (bS.Intersects(bbWalls[q]))
                         {
                             weaponManagerInterface.GetBullets[k].active = false;
-                            return;
+                            break;
                         }
                     }
                     for (int q = 0; q < bbWallsBoss.Length; q++)
@@ -401,7 +401,7 @@ namespace Infected
                         if (bS.Intersects(bbWallsBoss[q]))
                         {
                             weaponManagerInterface.GetBullets[k].active = false;
-                            return;
+                            break;
                         }
                     }
                     for (int q = 0; q < bbCeiling.Length; q++)
@@ -410,7 +410,7 @@ namespace Infected
                         if (bS.Intersects(bbCeiling[q]))
                         {
                             weaponManagerInterface.GetBullets[k].active = false;
-                            return;
+                            break;
                         }
                     }
                     for (int q = 0; q < bbCeilingBoss.Length; q++)
@@ -418,7 +418,7 @@ namespace Infected
                         if (weaponManagerInterface.GetBullets[k].getBoundingSphere().Intersects(bbCeilingBoss[q]))
                         {
                             weaponManagerInterface.GetBullets[k].active = false;
-                            return;
+                            break;
                         }
                     }
                 }

@@ -111,6 +111,7 @@ namespace Infected
 
         public int totalLevel;
         public int friendlyBacteriaExtraDamage = 0;
+        public int dyingTime; // ms since its health fell below 1, till CollisionDetection turns it
 
         public int grenadeNumber = 2001;
         public int towerNumber = 2001;

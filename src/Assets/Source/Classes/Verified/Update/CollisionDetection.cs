@@ -100,7 +100,7 @@ namespace Infected
                             }
                         }
                     } //end of if intersects
-                    else
+                    else if (j == 0) // only the first player clears it: a later one that misses keeps an earlier one's contact
                     {
                         enemyManagerInterface.GetEnemyBacList[i].intersects = false;
                     }
