@@ -476,7 +476,8 @@ namespace Infected
                 {
                     for (int i = 0; i < enemyManagerInterface.GetEnemyBacList.Count; i++)
                     {
-                        if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBacList[i].getBoundingSphere()))
+                        if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBacList[i].getBoundingSphere())
+                            && enemyManagerInterface.GetEnemyBacList[i].infected && !enemyManagerInterface.GetEnemyBacList[i].dying)
                         {
                             weaponType = 1;
                             damageColor = Values.damageColors[0];

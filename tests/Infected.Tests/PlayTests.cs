@@ -413,11 +413,14 @@ namespace Infected.Tests
                 Assert.Equal("grenade", player.abilityList[player.currentAbility]);
 
                 // Twice (a burst must not leave the next grenade without shrapnel): three bacteria
-                // ahead of the player, who faces left; the grenade flies at them and bursts.
+                // ahead of the player, who faces left; the grenade flies at them and bursts. A cured
+                // bacterium kept among them is spared (issue 17: the shrapnel infected it again).
                 for (int round = 0; round < 2; round++)
                 {
+                    EnemyBacteria cured = bacteria.First(b => b.infected && b.health == b.maxHealth);
+                    cured.infected = false;
                     EnemyBacteria[] targets = bacteria.Where(b => b.infected && b.health == b.maxHealth).Take(3).ToArray();
-                    SendAway(bacteria, targets);
+                    SendAway(bacteria, targets.Append(cured).ToArray());
                     foreach (EnemyBacteria target in targets)
                         target.position = player.position + new Vector3(-25, 8, 0);
                     int power = player.power;
@@ -432,6 +435,7 @@ namespace Infected.Tests
                     float from = grenade.position.X, to = from;
                     yield return () =>
                     {
+                        cured.position = targets[0].position;
                         if (grenade.active)
                             to = grenade.position.X;
                         return !grenade.active;
@@ -440,6 +444,7 @@ namespace Infected.Tests
                     // The burst itself does no damage to bacteria: the shrapnel does.
                     yield return () => targets.Any(b => b.health < b.maxHealth || b.dying || !b.infected);
                     yield return () => weapons.shrapnel.Count == 0;
+                    Assert.True(!cured.infected && cured.health == cured.maxHealth, "the cured bacterium was hit");
                     yield return () => !player.throwGrenade;
                 }
 
