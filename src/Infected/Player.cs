@@ -1210,7 +1210,7 @@ namespace Infected
                             { position.X += 10; }
                             else
                             { 
-                                position.X += 0.5f; 
+                                position.X -= 0.5f; 
                                 jolt = false;
                                 playinganimation = false; 
                             }
@@ -1252,7 +1252,7 @@ namespace Infected
                         { position.X += 10; }
                         else
                         {
-                            position.X += 0.5f;
+                            position.X -= 0.5f;
                             jolt = false;
                             playinganimation = false; 
                         }
@@ -1540,7 +1540,7 @@ namespace Infected
                             { position.X += 3; }
                             else
                             { 
-                                position.X += 0.5f; 
+                                position.X -= 0.5f; 
                                 dash = false;
                                 toxicDash = false;
                                 toxicDashTimer = 0;
@@ -1553,7 +1553,7 @@ namespace Infected
                             { position.X += 3; }
                             else
                             { 
-                                position.X += 0.5f; 
+                                position.X -= 0.5f; 
                                 dash = false;
                                 toxicDash = false;
                                 toxicDashTimer = 0;
@@ -1567,7 +1567,7 @@ namespace Infected
                         { position.X += 3; }
                         else
                         { 
-                            position.X += 0.5f; 
+                            position.X -= 0.5f; 
                             dash = false;
                             toxicDash = false;
                             toxicDashTimer = 0;
@@ -1587,7 +1587,7 @@ namespace Infected
                             { position.X += 3; }
                             else
                             { 
-                                position.X += 0.5f; 
+                                position.X -= 0.5f; 
                                 dash = false;
                                 toxicDash = false;
                                 toxicDashTimer = 0;
@@ -1600,7 +1600,7 @@ namespace Infected
                             { position.X += 3; }
                             else
                             { 
-                                position.X += 0.5f; 
+                                position.X -= 0.5f; 
                                 dash = false;
                                 toxicDash = false;
                                 toxicDashTimer = 0;
@@ -1614,7 +1614,7 @@ namespace Infected
                         { position.X += 3; }
                         else
                         { 
-                            position.X += 0.5f; 
+                            position.X -= 0.5f; 
                             dash = false;
                             toxicDash = false;
                             toxicDashTimer = 0;

@@ -92,6 +92,9 @@ namespace Infected
                     }
                     AddAbility("spikeball");
                     gainedAbilitiesList.Add("spikeball");
+                }
+                else if (levelPhysical == 6)
+                {
                     if (levelRadiation >= 6 && !abilityList.Contains("piercing ammo"))
                     {
                         AddAbility("piercing ammo");
@@ -186,6 +189,9 @@ namespace Infected
                     }
                     AddAbility("heal");
                     gainedAbilitiesList.Add("heal");
+                }
+                else if (levelElectric == 6)
+                {
                     if (levelRadiation >= 6 && !abilityList.Contains("stun ammo"))
                     {
                         AddAbility("stun ammo");

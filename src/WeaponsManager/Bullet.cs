@@ -58,8 +58,8 @@ namespace Infected
             int newHeight = (int)(texture.Height * scale*.5f);
             rectangle.Width = (int)(newWidth*worldScale);
             rectangle.Height = (int)(newHeight*worldScale);
-            rectangle.X = (int)position3D.X - (newWidth / 2);
-            rectangle.Y = (int)position3D.Y - (newHeight / 2);
+            rectangle.X = (int)position3D.X - (rectangle.Width / 2);
+            rectangle.Y = (int)position3D.Y - (rectangle.Height / 2);
             spriteBatch.Draw(texture, rectangle, Color.White);
         }
     }

@@ -49,13 +49,13 @@ namespace Infected
             this.poisonDamage = poisonDamage;
             if (direction.Equals(1))
             {
-                position.X = position.X - 3;
+                this.position.X = this.position.X - 3;
                 rotate = 1.57f;
 
             }
             if (direction.Equals(2))
             {
-                position.X = position.X + 3;
+                this.position.X = this.position.X + 3;
                 rotate = -1.57f;
             }
 			if (towertype == 1)
@@ -82,7 +82,7 @@ namespace Infected
             first = skinningData.AnimationClips["attack"];
             this.animationPlayer.StartClip(this.first);
             this.towersphere.Radius = 8f;
-            this.towersphere.Center = position;
+            this.towersphere.Center = this.position;
         }
 
         public PlayerTower(Microsoft.Xna.Framework.Game game, WeaponManager we, int towertype, Camera camera)
@@ -201,7 +201,8 @@ namespace Infected
                             this.world = Matrix.Identity * Matrix.CreateScale(this.scale) * Matrix.CreateRotationY(towers[i].rotate) * Matrix.CreateTranslation(towers[i].position);
                             this.animationPlayer.UpdateWorldTransforms(this.world, this.boneTransforms);
                             this.animationPlayer.UpdateSkinTransforms();
-                            effect.Parameters["Bones"].SetValue(bones);
+                            foreach (Effect meshEffect in mesh.Effects)
+                                meshEffect.Parameters["Bones"].SetValue(bones);
                             mesh.Draw();
                         }
                     }
@@ -319,16 +320,16 @@ namespace Infected
             direction = shootingDirection;
             if (shootingDirection.Equals(1))
             {
-                position.X = position.X - 3;
+                this.position.X = this.position.X - 3;
                 rotate = 1.57f;
             }
             if (shootingDirection.Equals(2))
             {
-                position.X = position.X + 3;
+                this.position.X = this.position.X + 3;
                 rotate = -1.57f;
             }
             boundingSphere.Radius = 8f;
-            boundingSphere.Center = position;
+            boundingSphere.Center = this.position;
         }
     }
 }

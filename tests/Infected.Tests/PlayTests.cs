@@ -51,6 +51,22 @@ namespace Infected.Tests
                 Assert.True(top > ground + 20, "the double jump rose from " + ground + " to " + top);
                 Assert.Equal(ground, player.position.Y, 1);
 
+                // A later jump (past a clip's length of jumping in all) runs its clip on, not
+                // restarted every frame (issue 19); the bacteria are sent away so none bites.
+                SendAway(run.Service<EnemyManagerInterface>().GetEnemyBacList);
+                yield return () => !player.gettinghit && !player.playinganimation;
+                run.Pads.Set(One, Buttons.A, true);
+                yield return () => player.jumping;
+                run.Pads.Set(One, Buttons.A, false);
+                double clipTime = 0;
+                yield return () =>
+                {
+                    if (player.jumping)
+                        clipTime = Math.Max(clipTime, player.animationPlayer.CurrentTime.TotalSeconds);
+                    return !player.inAir;
+                };
+                Assert.True(clipTime > 0.5, "the jump's clip stayed at " + clipTime + " s");
+
                 // The right stick shoots the way it points (up), in state 4.
                 run.Pads.Set(One, Buttons.RightThumbstickUp, true);
                 Bullet bullet = null;
@@ -310,6 +326,14 @@ namespace Infected.Tests
                         new[] { player.stunammo, player.poisonammo, player.piercingammo });
                     Assert.InRange(player.power, power - player.grenadeCost, power - player.grenadeCost + 1);
                 }
+                // Outside radiation the D-pad passes over ammo: with nothing else in the list it
+                // stays put (issue 19; it spun for ever, so the process is ended if it hangs).
+                using (new System.Threading.Timer(_ => { Console.Error.WriteLine("the ability scroll hung"); Environment.Exit(1); }, null, 30000, -1))
+                {
+                    yield return run.Press(One, Buttons.DPadRight);
+                    yield return run.Press(One, Buttons.DPadLeft);
+                }
+                Assert.Equal(0, player.currentAbility);
 
                 foreach ((string bomb, int type) in new[] { ("poison bomb", 1), ("stun bomb", 2), ("nuke", 4) })
                 {

@@ -151,13 +151,14 @@ namespace Infected
                     if (player.pQuest == 5 && player.pQuestGained == true && player.questReward == false && player.usedAbility == false)
                         player.usedAbility = true;
 
+                    int startAbility = player.currentAbility;
                     player.currentAbility++;
                     if (player.currentAbility > player.abilityList.Count - 1)
                         player.currentAbility = 0;
 
                     if (player.currentState == 4)
                     {
-                        while (player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi")
+                        while (player.currentAbility != startAbility && (player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi"))
                         {
                             player.currentAbility++;
                             if (player.currentAbility > player.abilityList.Count - 1)
@@ -166,7 +167,7 @@ namespace Infected
                     }
                     else
                     {
-                        while (player.abilityList[player.currentAbility] == "stun ammo" || player.abilityList[player.currentAbility] == "poison ammo" || player.abilityList[player.currentAbility] == "piercing ammo" || player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi")
+                        while (player.currentAbility != startAbility && (player.abilityList[player.currentAbility] == "stun ammo" || player.abilityList[player.currentAbility] == "poison ammo" || player.abilityList[player.currentAbility] == "piercing ammo" || player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi"))
                         {
                             player.currentAbility++;
                             if (player.currentAbility > player.abilityList.Count - 1)
@@ -181,13 +182,14 @@ namespace Infected
                     if (player.pQuest == 5 && player.pQuestGained == true && player.questReward == false && player.usedAbility == false)
                         player.usedAbility = true;
 
+                    int startAbility = player.currentAbility;
                     player.currentAbility--;
                     if (player.currentAbility < 0)
                         player.currentAbility = player.abilityList.Count - 1;
 
                     if (player.currentState == 4)
                     {
-                        while (player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi")
+                        while (player.currentAbility != startAbility && (player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi"))
                         {
                             player.currentAbility--;
                             if (player.currentAbility < 0)
@@ -196,7 +198,7 @@ namespace Infected
                     }
                     else
                     {
-                        while (player.abilityList[player.currentAbility] == "stun ammo" || player.abilityList[player.currentAbility] == "poison ammo" || player.abilityList[player.currentAbility] == "piercing ammo" || player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi")
+                        while (player.currentAbility != startAbility && (player.abilityList[player.currentAbility] == "stun ammo" || player.abilityList[player.currentAbility] == "poison ammo" || player.abilityList[player.currentAbility] == "piercing ammo" || player.abilityList[player.currentAbility] == "ultimate phys" || player.abilityList[player.currentAbility] == "ultimate elec" || player.abilityList[player.currentAbility] == "ultimate pois" || player.abilityList[player.currentAbility] == "ultimate radi"))
                         {
                             player.currentAbility--;
                             if (player.currentAbility < 0)
@@ -383,8 +385,8 @@ namespace Infected
                     }
                 #endregion
                 }
-                oldGamePadState = gamePadState;
             }
+            oldGamePadState = gamePadState;
             if (gamePadState.IsButtonDown(Buttons.A) && collisionDetectionInterface.GetCollisionDetection.score.active == true)
             {
                 collisionDetectionInterface.GetCollisionDetection.pressed[((int)playerIndex)] = true;

@@ -137,6 +137,7 @@ namespace Infected
             gPC3 = new GamePadController(PlayerIndex.Three, player3, base.Game, pa3);
             gPC4 = new GamePadController(PlayerIndex.Four, player4, base.Game, pa4);
 
+            controllers.Clear();
             controllers.Add(gPC1);
             controllers.Add(gPC2);
             controllers.Add(gPC3);
@@ -147,6 +148,7 @@ namespace Infected
             InactivatePlayer3();
             InactivatePlayer4();
 
+            playersPlaying = 0;
             if (startPlayer1) { ActivatePlayer1(); playersPlaying++; }
             if (startPlayer2) { ActivatePlayer2(); playersPlaying++; }
             if (startPlayer3) { ActivatePlayer3(); playersPlaying++; }

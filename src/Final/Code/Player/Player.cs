@@ -96,11 +96,12 @@ namespace Infected
                         animationPlayer.StartClip(gethit);
                     }
                     else if (!supporting && !throwGrenade && jumping && !doubleJump && !special && !attacking2 && !attacking && !gettinghit &&
-                             !playinganimation && !activeAnimationClipIndex.Equals(13))
+                             !playinganimation && !activeAnimationClipIndex.Equals(13) && !activeAnimationClipIndex.Equals(16) && !activeAnimationClipIndex.Equals(17))
                     {
                         //jump
                         activeAnimationClipIndex = 13;
                         animationPlayer.StartClip(jump01);
+                        jumpTimer = TimeSpan.Zero;
                     }
                     else if (jumping && doubleJump && !special && !attacking2 && !gettinghit && !playinganimation &&
                              !activeAnimationClipIndex.Equals(14))
@@ -291,12 +292,12 @@ namespace Infected
                         jumpTimer += gameTime.ElapsedGameTime;
 
                         if (jumpTimer > animationPlayer.CurrentClip.Duration)
-                            if (!doubleJump && !supporting)
+                            if (!doubleJump && !supporting && !activeAnimationClipIndex.Equals(17) && !activeAnimationClipIndex.Equals(16))
                             {
                                 activeAnimationClipIndex = 17;
                                 animationPlayer.StartClip(fall02);
                             }
-                        if (falling && !spikeBall && !doubleJump && !dash && !supporting && !toxicDash && !jolt)
+                        if (falling && !spikeBall && !doubleJump && !dash && !supporting && !toxicDash && !jolt && !activeAnimationClipIndex.Equals(16))
                         {
                             activeAnimationClipIndex = 16;
                             animationPlayer.StartClip(fall01);
