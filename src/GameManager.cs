@@ -722,23 +722,23 @@ namespace Infected
                 gameOverTimer += gameTime.ElapsedGameTime.Milliseconds;
             }
             kState = Keyboard.GetState();
-            if (kState.IsKeyDown(Keys.Space))
+            if (kState.IsKeyDown(Keys.Space) && oldKState.IsKeyUp(Keys.Space) && enemyManagerInterface.GetEnemyBoss.Count > 0)
             {
                 enemyManagerInterface.GetEnemyBoss[0].Injure(50);
             }
-            else if (kState.IsKeyDown(Keys.V))
+            else if (kState.IsKeyDown(Keys.V) && oldKState.IsKeyUp(Keys.V))
             {
                 playerManagerInterface.GetPlayers[0].xpPhysical += (int)(playerManagerInterface.GetPlayers[0].xpNextLvl / 1);
             }
-            else if (kState.IsKeyDown(Keys.B))
+            else if (kState.IsKeyDown(Keys.B) && oldKState.IsKeyUp(Keys.B))
             {
                 playerManagerInterface.GetPlayers[0].xpPoison += (int)(playerManagerInterface.GetPlayers[0].xpNextLvl / 1);
             }
-            else if (kState.IsKeyDown(Keys.N))
+            else if (kState.IsKeyDown(Keys.N) && oldKState.IsKeyUp(Keys.N))
             {
                 playerManagerInterface.GetPlayers[0].xpElectric += (int)(playerManagerInterface.GetPlayers[0].xpNextLvl / 1);
             }
-            else if (kState.IsKeyDown(Keys.M))
+            else if (kState.IsKeyDown(Keys.M) && oldKState.IsKeyUp(Keys.M))
             {
                 playerManagerInterface.GetPlayers[0].xpRadiation += (int)(playerManagerInterface.GetPlayers[0].xpNextLvl / 1);
             }
@@ -2764,7 +2764,7 @@ namespace Infected
                         }
                         else if (m.Y > viewport.Height - lostArrow.Height)
                         {
-                            pos.Y = safeRect.Height - (lostArrow.Height * arrowScale);
+                            pos.Y = safeRect.Bottom - (lostArrow.Height * arrowScale);
                         }
                         else
                         {
@@ -2814,7 +2814,7 @@ namespace Infected
                 }
                 else if (m.Y > viewport.Height - lostArrow.Height)
                 {
-                    pos.Y = safeRect.Height - (lostArrow.Height * arrowScale);
+                    pos.Y = safeRect.Bottom - (lostArrow.Height * arrowScale);
                 }
                 else
                 {
@@ -2854,7 +2854,7 @@ namespace Infected
                 }
                 else if (m.Y > viewport.Height - lostArrow.Height)
                 {
-                    pos.Y = safeRect.Height - (lostArrow.Height * arrowScale);
+                    pos.Y = safeRect.Bottom - (lostArrow.Height * arrowScale);
                 }
                 else
                 {
@@ -2963,7 +2963,7 @@ namespace Infected
                     }
                     else if (m.Y > viewport.Height - lostArrow.Height)
                     {
-                        pos.Y = safeRect.Height - (lostArrow.Height * arrowScale);
+                        pos.Y = safeRect.Bottom - (lostArrow.Height * arrowScale);
                     }
                     else
                     {
@@ -3043,7 +3043,7 @@ namespace Infected
                     }
                     else if (m.Y > viewport.Height - lostArrow.Height)
                     {
-                        pos.Y = safeRect.Height - (lostArrow.Height * arrowScale);
+                        pos.Y = safeRect.Bottom - (lostArrow.Height * arrowScale);
                     }
                     else
                     {

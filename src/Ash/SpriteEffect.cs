@@ -899,7 +899,7 @@ namespace Infected
                 pList[i].speed = speed;
                 pList[i].scale = scale;
                 pList[i].initialLifetime = lifetime;
-                pList[i].direction = Vector3.Normalize(goal3D - modelPosition);
+                pList[i].direction = goal3D == modelPosition ? Vector3.Zero : Vector3.Normalize(goal3D - modelPosition);
                 smokeLifetime++;
             }
         }

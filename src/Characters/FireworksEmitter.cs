@@ -65,7 +65,6 @@ namespace Infected
                 {
                     if (pList[i].lifetime > 0)
                     {
-                        pList[i].lifetime--;
                         pList[i].Update();
                         deactivate = false;
                     }
@@ -90,12 +89,12 @@ namespace Infected
                 float speed = 0.1f * random.Next(10, 21);
                 float scale = 1f;
                 int lifetime = random.Next(60, 121);
-                Vector3 dir = Vector3.Normalize(new Vector3(random.Next(-5, 6), random.Next(-5, 6), 0));
+                Vector3 dir = new Vector3(random.Next(-5, 6), random.Next(-5, 6), 0);
                 pList[i].position3D = startPosition;
                 pList[i].speed = speed;
                 pList[i].scale = scale;
                 pList[i].lifetime = lifetime;
-                pList[i].direction = dir;
+                pList[i].direction = dir == Vector3.Zero ? dir : Vector3.Normalize(dir);
             }
         }
     }

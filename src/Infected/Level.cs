@@ -29,7 +29,7 @@ namespace Infected
             this.isBossLevel = isBossLevel;
             this.objectMatrix = Matrix.CreateTranslation(this.position);
             this.renderMatrix = Matrix.CreateScale(this.scale);
-            this.renderMatrix = objectMatrix * renderMatrix;
+            this.renderMatrix = renderMatrix * objectMatrix;
             this.worldMatrix = Matrix.Identity;
             this.worldMatrix *= Matrix.CreateScale(scale) * Matrix.CreateTranslation(position);
             this.bones = new Matrix[this.model.Bones.Count];

@@ -584,7 +584,7 @@ namespace Infected
                     if (Gamer.SignedInGamers[(PlayerIndex)this.playerIndexes[i]] != null)
                         playerNames[i] = Gamer.SignedInGamers[(PlayerIndex)this.playerIndexes[i]].Gamertag;
                     
-                    else
+                    else if (!Guide.IsVisible)
                             Guide.ShowSignIn(4, false);
 
                     if (Gamer.SignedInGamers[(PlayerIndex)this.playerIndexes[i]] != null)
@@ -930,7 +930,7 @@ namespace Infected
                     }
                     else if (menuItems[selectedIndex] == "My Abilities")
                     {
-                        this.allAbilities = menuAllAbilities.ToList();
+                        SetUnlockedAbilities("");
                         this.menuAbilities = GetMenuAbilities(0, 1, 2, 3, "");
                         this.menuItems = menuAbilities;
                         this.menuName = "abilities";

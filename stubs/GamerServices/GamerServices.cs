@@ -35,6 +35,12 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
         }
+
+        // The guide never shows.
+        public static bool IsVisible
+        {
+            get { return false; }
+        }
     }
 
     public enum GamerPresenceMode

@@ -310,6 +310,34 @@ namespace Infected.Tests
                 yield return run.Frames(60);
                 Assert.True(Vector3.Distance(chaser.position, player.position) < 25, "the cured bacterium stayed " + Vector3.Distance(chaser.position, player.position) + " away");
                 Assert.True(chaser.position.X < start.X - 40);
+
+                // The README's V key: a level's worth of physical XP for player 1, once a press.
+                int level = player.levelPhysical;
+                yield return run.Key("v");
+                Assert.Equal(level + 1, player.levelPhysical);
+            }
+        }
+
+        // Job 18, three players: the scoreboard counts hundreds of coins to the end, and of two
+        // players tied on coins neither wins when a third has more.
+        [Fact]
+        public void TheScoreboardCountsHundredsAndOnlyTheMostWin()
+        {
+            GameRun.Play(Script);
+
+            IEnumerable<object> Script(GameRun run)
+            {
+                yield return run.StartGame(0, 0, 0);
+                CollisionDetection collision = run.Service<CollisionDetectionInterface>().GetCollisionDetection;
+                List<Player> players = run.Service<PlayerManagerInterface>().GetPlayers;
+                yield return BeatTheBoss(run, () =>
+                {
+                    players[0].coinsCollected = players[1].coinsCollected = 400;
+                    players[2].coinsCollected = 401;
+                });
+                yield return () => collision.score.active && collision.score.done;
+                Assert.Equal(401, GameRun.Field<int[]>(collision.score, "collected")[2]);
+                Assert.Equal(new[] { false, false, true, false }, GameRun.Field<bool[]>(collision.score, "arrayCollectedWinner"));
             }
         }
 
@@ -358,8 +386,8 @@ namespace Infected.Tests
         // players cure every bacterium and hit the boss to its hurt mark, so more than 20 bacteria
         // turn up friendly at once (the area must clear though the count passes 20 in one step);
         // they cure any the boss gasses again, walk into the teleport, and in the arena kill the
-        // boss as soon as it fights.
-        static IEnumerable<object> BeatTheBoss(GameRun run)
+        // boss as soon as it fights (after beforeTheKill, if given).
+        static IEnumerable<object> BeatTheBoss(GameRun run, Action beforeTheKill = null)
         {
             EnemyManagerInterface enemies = run.Service<EnemyManagerInterface>();
             CollisionDetection collision = run.Service<CollisionDetectionInterface>().GetCollisionDetection;
@@ -373,6 +401,7 @@ namespace Infected.Tests
             yield return CureUntil(enemies, () => collision.areaCleared && collision.teleportOn);
             yield return Walk(run, () => collision.state2, Enumerable.Repeat(135f, players).ToArray());
             yield return () => boss.done;
+            beforeTheKill?.Invoke();
             boss.Injure(boss.health);
             yield return () => collision.state3;
         }

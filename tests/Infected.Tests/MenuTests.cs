@@ -53,6 +53,9 @@ namespace Infected.Tests
             IEnumerable<object> Script(GameRun run)
             {
                 yield return run.StartGame(0, 2);
+                // While the game is built on its thread, the main loop draws the loading screen
+                // alone, none of the components the thread replaces (this script is drawn as one).
+                Assert.True(GameRun.Field<int>(run, "frame") < GameRun.Field<int>(run.Game1, "frames"), "components were drawn while the game was built");
                 PlayerManagerInterface players = run.Service<PlayerManagerInterface>();
                 Assert.Equal(new[] { true, true, false, false }, players.GetPlayers.ConvertAll(p => p.isPlaying));
                 // Pad One kept Physical (state 1); pad Two went up twice to Poison (state 3).
@@ -263,6 +266,9 @@ namespace Infected.Tests
                 {
                     yield return run.Choose(item[0]);
                     Assert.Equal(item[1], run.Menu.menuName);
+                    // The abilities of the player who paused (pad Two's, who has none) show locked.
+                    if (item[1] == "abilities")
+                        Assert.All(GameRun.Field<bool[]>(run.Menu, "strLocked"), Assert.True);
                     yield return run.Press(PlayerIndex.One, Buttons.B);
                     Assert.Equal("pause", run.Menu.menuName);
                 }

@@ -160,7 +160,7 @@ namespace Infected
             if (!active) return;
 
             timer += gameTime.ElapsedGameTime.Milliseconds;
-            if (timer > 5000) active = false;
+            if (timer > 5000 && done) active = false;
 
             //CONVERSIONS
             if (state == 0) if (timer > delay) { state++; timer = 0; }
@@ -191,13 +191,13 @@ namespace Infected
                 if (converted[0] > converts && playerOrder.Contains(0)) { converts = converted[0]; winner = 0; draw = false; }
                 else if (converted[0] == converts && playerOrder.Contains(0)) { draw = true; winnersList.Add(0); }
 
-                if (converted[1] > converts && playerOrder.Contains(1)) { converts = converted[1]; winner = 1; draw = false; } 
+                if (converted[1] > converts && playerOrder.Contains(1)) { converts = converted[1]; winner = 1; draw = false; winnersList.Clear(); } 
                 else if (converted[1] == converts && playerOrder.Contains(1)) { draw = true; winnersList.Add(1); }
 
-                if (converted[2] > converts && playerOrder.Contains(2)) { converts = converted[2]; winner = 2; draw = false; } 
+                if (converted[2] > converts && playerOrder.Contains(2)) { converts = converted[2]; winner = 2; draw = false; winnersList.Clear(); } 
                 else if (converted[2] == converts && playerOrder.Contains(2)) { draw = true; winnersList.Add(2); }
                     
-                if (converted[3] > converts && playerOrder.Contains(3)) { converts = converted[3]; winner = 3; draw = false; } 
+                if (converted[3] > converts && playerOrder.Contains(3)) { converts = converted[3]; winner = 3; draw = false; winnersList.Clear(); } 
                 else if (converted[3] == converts && playerOrder.Contains(3)) { draw = true; winnersList.Add(3); }
 
                 for (int i = 0; i < 4; i++)
@@ -240,13 +240,13 @@ namespace Infected
                 if (collected[0] > converts && playerOrder.Contains(0)) { converts = collected[0]; winner = 0; draw = false; }
                 else if (collected[0] == converts && playerOrder.Contains(0)) { draw = true; winnersList.Add(0); }
 
-                if (collected[1] > converts && playerOrder.Contains(1)) { converts = collected[1]; winner = 1; draw = false; }
+                if (collected[1] > converts && playerOrder.Contains(1)) { converts = collected[1]; winner = 1; draw = false; winnersList.Clear(); }
                 else if (collected[1] == converts && playerOrder.Contains(1)) { draw = true; winnersList.Add(1); }
 
-                if (collected[2] > converts && playerOrder.Contains(2)) { converts = collected[2]; winner = 2; draw = false; }
+                if (collected[2] > converts && playerOrder.Contains(2)) { converts = collected[2]; winner = 2; draw = false; winnersList.Clear(); }
                 else if (collected[2] == converts && playerOrder.Contains(2)) { draw = true; winnersList.Add(2); }
 
-                if (collected[3] > converts && playerOrder.Contains(3)) { converts = collected[3]; winner = 3; draw = false; }
+                if (collected[3] > converts && playerOrder.Contains(3)) { converts = collected[3]; winner = 3; draw = false; winnersList.Clear(); }
                 else if (collected[3] == converts && playerOrder.Contains(3)) { draw = true; winnersList.Add(3); }
 
                 for (int i = 0; i < 4; i++)
@@ -289,13 +289,13 @@ namespace Infected
                     if (healed[0] > converts && playerOrder.Contains(0)) { converts = healed[0]; winner = 0; draw = false; }
                     else if (healed[0] == converts && playerOrder.Contains(0)) { draw = true; winnersList.Add(0); }
 
-                    if (healed[1] > converts && playerOrder.Contains(1)) { converts = healed[1]; winner = 1; draw = false; }
+                    if (healed[1] > converts && playerOrder.Contains(1)) { converts = healed[1]; winner = 1; draw = false; winnersList.Clear(); }
                     else if (healed[1] == converts && playerOrder.Contains(1)) { draw = true; winnersList.Add(1); }
 
-                    if (healed[2] > converts && playerOrder.Contains(2)) { converts = healed[2]; winner = 2; draw = false; }
+                    if (healed[2] > converts && playerOrder.Contains(2)) { converts = healed[2]; winner = 2; draw = false; winnersList.Clear(); }
                     else if (healed[2] == converts && playerOrder.Contains(2)) { draw = true; winnersList.Add(2); }
 
-                    if (healed[3] > converts && playerOrder.Contains(3)) { converts = healed[3]; winner = 3; draw = false; }
+                    if (healed[3] > converts && playerOrder.Contains(3)) { converts = healed[3]; winner = 3; draw = false; winnersList.Clear(); }
                     else if (healed[3] == converts && playerOrder.Contains(3)) { draw = true; winnersList.Add(3); }
 
                     for (int i = 0; i < 4; i++)
@@ -537,7 +537,7 @@ namespace Infected
             healedFailPos[2] = new Vector2(pos3.X - failRect.Width / 2, scoreboardPos[0].Y + scoreboardRect.Height * winYFactor - failRect.Height / 2);
             healedFailPos[3] = new Vector2(pos4.X - failRect.Width / 2, scoreboardPos[0].Y + scoreboardRect.Height * winYFactor - failRect.Height / 2);
 
-            aToContinuePos = new Vector2(headerPosX - font.MeasureString(strMostHealed).X * scale / 2,
+            aToContinuePos = new Vector2(headerPosX - font.MeasureString(strPressA).X * scale / 2,
                         scoreboardPos[0].Y + scoreboardRect.Height * 1f);
         }
     }

@@ -456,6 +456,14 @@ namespace Infected
 
             oldKeyboardState = keyboardState;
 
+            // While RestartGame builds the new game on its thread, only the loading screen and its song run
+            if (newGameThread.IsAlive)
+            {
+                sound.Update(gameTime);
+                readyMenu.Update(gameTime);
+                return;
+            }
+
             if (playerManager != null && playerManager.playerDisconnected)
             {
                 playerManager.playerDisconnected = false;
@@ -574,6 +582,12 @@ namespace Infected
                 spriteBatch.Begin();
                 spriteBatch.Draw(titleImage, titleRec, titleScreenColor);
                 spriteBatch.End();
+            }
+
+            if (newGameThread.IsAlive)
+            {
+                readyMenu.Draw(gameTime);
+                return;
             }
             
             base.Draw(gameTime);

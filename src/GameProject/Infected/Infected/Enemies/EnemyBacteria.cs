@@ -447,6 +447,7 @@ namespace Infected
                 if (gotChargedTimer > 100)
                 {
                     gotCharged = false;
+                    gotChargedTimer = 0;
                 }
             }
 
@@ -733,18 +734,6 @@ namespace Infected
             }
 
             if (this.activeAnimationClipIndex.Equals(8))
-            {
-                attackTimer += gameTime.ElapsedGameTime;
-
-                if (attackTimer > animationPlayer.CurrentClip.Duration)
-                {
-                    attackTimer = TimeSpan.Zero;
-                    attacking = false;
-                }
-            }
-
-            //when attackers are done attacking go back to walking
-            if (this.activeAnimationClipIndex.Equals(5))
             {
                 attackTimer += gameTime.ElapsedGameTime;
 
