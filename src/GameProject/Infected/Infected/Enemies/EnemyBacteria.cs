@@ -448,6 +448,7 @@ namespace Infected
                 if (gotChargedTimer > 100)
                 {
                     gotCharged = false;
+                    gotChargedTimer = 0;
                 }
             }
 
@@ -734,18 +735,6 @@ namespace Infected
             }
 
             if (this.activeAnimationClipIndex.Equals(8))
-            {
-                attackTimer += gameTime.ElapsedGameTime;
-
-                if (attackTimer > animationPlayer.CurrentClip.Duration)
-                {
-                    attackTimer = TimeSpan.Zero;
-                    attacking = false;
-                }
-            }
-
-            //when attackers are done attacking go back to walking
-            if (this.activeAnimationClipIndex.Equals(5))
             {
                 attackTimer += gameTime.ElapsedGameTime;
 
