@@ -112,7 +112,6 @@ namespace Infected
         public bool pQuestClearSet, pQuestClearSet8;
         public bool noMoreBosses = false;
         public bool allPlayersInTeleport;
-        private int enemydying = 0;
         private int advancedattackingdelay = 0;
         private int soundTimer = 0;
         public bool teleportOn = false;
