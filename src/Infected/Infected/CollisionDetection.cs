@@ -225,10 +225,9 @@ namespace Infected
                     if(!CheckPickUps(puPosition))
                     {
                         powerUps.AddQuest(puPosition);
+                        inactiveQu = false;
+                        addQuestItemTimer = 0f;
                     }
-
-                    inactiveQu = false;
-                    addQuestItemTimer = 0f;
                 }
             }
             else powerUps.inactivateSQuest = true;
