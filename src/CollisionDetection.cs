@@ -75,8 +75,8 @@ namespace Infected
 
         public List<EnemyBacteria> killedList = new List<EnemyBacteria>(20);
         public List<ElectricBoundingBox> electricBBList = new List<ElectricBoundingBox>(10);
-        private List<MeleeBoundingSpheree> meleeBSList = new List<MeleeBoundingSpheree>(4);
-        private List<MeleeBoundingSpheree> splash = new List<MeleeBoundingSpheree>(20);
+        private List<MeleeBoundingSphere> meleeBSList = new List<MeleeBoundingSphere>(4);
+        private List<MeleeBoundingSphere> splash = new List<MeleeBoundingSphere>(20);
         public List<DamageItem> damageItemList = new List<DamageItem>(200);
         private List<GrenadeSphere> grenadeSphereList = new List<GrenadeSphere>();
         public List<Acid> acidList = new List<Acid>(30);
