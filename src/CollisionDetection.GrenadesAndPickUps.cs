@@ -94,14 +94,14 @@ namespace Infected
                         {
                             if (!grenadeSphereList[j].active)
                             {
-                                float timer = 10f;
+                                float radius = 10f;
                                 if (weaponManagerInterface.GetWeaponsGrenade[i].grenadeType == 4)
                                 {
-                                    timer = 300f;
+                                    radius = 300f;
                                 }
                                 grenadeSphereList[j].Activate(
                                     weaponManagerInterface.GetWeaponsGrenade[i].position,
-                                    timer,
+                                    radius,
                                     weaponManagerInterface.GetWeaponsGrenade[i].playerNumber,
                                     weaponManagerInterface.GetWeaponsGrenade[i].grenadeType,
                                     weaponManagerInterface.GetWeaponsGrenade[i].weapontype,
