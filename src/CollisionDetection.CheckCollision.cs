@@ -298,13 +298,13 @@ namespace Infected
                                 {
                                     if (enemyManagerInterface.GetEnemyBacList[i].giantBacteria)
                                     {
-                                        bicBacHitByBullets++;
+                                        bigBacHitByBullets++;
 
-                                        if (bicBacHitByBullets > 4)
+                                        if (bigBacHitByBullets > 4)
                                         {
                                             enemyManagerInterface.GetEnemyBacList[i].Injure(bulletDamage, weaponManagerInterface.GetBullets[j].playerNumber, weaponType);
 
-                                            bicBacHitByBullets = 0;
+                                            bigBacHitByBullets = 0;
                                         }
                                     }
                                     else
@@ -321,13 +321,13 @@ namespace Infected
                                 {
                                     if (enemyManagerInterface.GetEnemyBacList[i].giantBacteria)
                                     {
-                                        bicBacHitByBullets++;
+                                        bigBacHitByBullets++;
 
-                                        if (bicBacHitByBullets > 4)
+                                        if (bigBacHitByBullets > 4)
                                         {
                                             enemyManagerInterface.GetEnemyBacList[i].Injure(bulletDamage, weaponManagerInterface.GetBullets[j].playerNumber, weaponType);
 
-                                            bicBacHitByBullets = 0;
+                                            bigBacHitByBullets = 0;
                                         }
                                     }
                                     else
@@ -342,13 +342,13 @@ namespace Infected
                             {
                                 if (enemyManagerInterface.GetEnemyBacList[i].giantBacteria)
                                 {
-                                    bicBacHitByBullets++;
+                                    bigBacHitByBullets++;
 
-                                    if (bicBacHitByBullets > 4)
+                                    if (bigBacHitByBullets > 4)
                                     {
                                         enemyManagerInterface.GetEnemyBacList[i].Injure(bulletDamage, weaponManagerInterface.GetBullets[j].playerNumber, weaponType);
 
-                                        bicBacHitByBullets = 0;
+                                        bigBacHitByBullets = 0;
                                     }
                                 }
                                 else
@@ -373,13 +373,13 @@ namespace Infected
                                 {
                                     if (enemyManagerInterface.GetEnemyBacList[i].giantBacteria)
                                     {
-                                        bicBacHitByBullets++;
+                                        bigBacHitByBullets++;
 
-                                        if (bicBacHitByBullets > 4)
+                                        if (bigBacHitByBullets > 4)
                                         {
                                             enemyManagerInterface.GetEnemyBacList[i].Injure(bulletDamage, weaponManagerInterface.GetBullets[j].playerNumber, weaponType);
 
-                                            bicBacHitByBullets = 0;
+                                            bigBacHitByBullets = 0;
                                         }
                                     }
                                     else

@@ -142,7 +142,7 @@ namespace Infected
         private int enemyKillsForHealth = 0;
         private int defeatedBosses = 0;
         private int grenadeOwner = 1;
-        private int bicBacHitByBullets = 0;
+        private int bigBacHitByBullets = 0;
         private Color damageColor;
 
 
