@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace Infected
 {
-    public partial class CollisionDetection : Microsoft.Xna.Framework.DrawableGameComponent, CollisionDetectionInterface
+    public partial class CollisionDetection : DrawableGameComponent, CollisionDetectionInterface
     {
         private void CheckEnvironment()
         {

@@ -353,18 +353,18 @@ namespace Infected
                     if (grenadeSphereList[index].grenadeType.Equals(3) && !grenadeSphereList[index].exploded)
                     {
                         weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                            new Microsoft.Xna.Framework.Vector3(2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                            new Vector3(2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
                         weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                            new Microsoft.Xna.Framework.Vector3(4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                            new Vector3(4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
                         weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                            new Microsoft.Xna.Framework.Vector3(6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                            new Vector3(6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
 
                         weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                            new Microsoft.Xna.Framework.Vector3(-2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                            new Vector3(-2f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
                         weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                            new Microsoft.Xna.Framework.Vector3(-4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                            new Vector3(-4f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
                         weaponManagerInterface.GetWeaponManager.AddShrapnel(grenadeSphereList[index].position,
-                            new Microsoft.Xna.Framework.Vector3(-6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
+                            new Vector3(-6f, 10f, 0f), grenadeSphereList[index].playerNumber, 4, 3, 0, grenadeSphereList[index].damage);
                         grenadeSphereList[index].exploded = true;
                     }
 

@@ -1,6 +1,8 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
-    public partial class CollisionDetection : Microsoft.Xna.Framework.DrawableGameComponent, CollisionDetectionInterface
+    public partial class CollisionDetection : DrawableGameComponent, CollisionDetectionInterface
     {
         // Subroutine to raise bounding boxes
         private void RaiseBoundingBoxes(int i)
@@ -217,7 +219,7 @@ namespace Infected
         // -----------
 
         // Activates numerical damage item
-        private void ActivateDamageItem(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Color color)
+        private void ActivateDamageItem(Vector3 position, int number, Color color)
         {
             for (int x = 0; x < damageItemList.Count; x++)
             {
@@ -230,7 +232,7 @@ namespace Infected
         }
 
         // Activates texture damage item
-        private void ActivateDamageItem(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Color color)
+        private void ActivateDamageItem(Vector3 position, Color color)
         {
             for (int x = 0; x < damageItemList.Count; x++)
             {
@@ -243,7 +245,7 @@ namespace Infected
         }
 
         // Activates bacteria spit
-        public void ActivateBacteriaSpit(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Vector3 direction, int damage, int level)
+        public void ActivateBacteriaSpit(Vector3 position, Vector3 direction, int damage, int level)
         {
             for (int x = 0; x < bacteriaSpitList.Count; x++)
             {

@@ -13,7 +13,7 @@ namespace Infected
     /// <summary>
     /// This is a game component that implements IUpdateable.
     /// </summary>
-    public partial class CollisionDetection : Microsoft.Xna.Framework.DrawableGameComponent, CollisionDetectionInterface
+    public partial class CollisionDetection : DrawableGameComponent, CollisionDetectionInterface
     {
         #region Update
         /// <summary>

@@ -1,10 +1,12 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
     public class DamageItem
     {
-        public Microsoft.Xna.Framework.Vector3 position;
+        public Vector3 position;
         public int number;
-        public Microsoft.Xna.Framework.Color color;
+        public Color color;
         public bool active;
 
         public bool boolResist;
@@ -14,7 +16,7 @@ namespace Infected
         {
         }
 
-        public DamageItem(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Color color)
+        public DamageItem(Vector3 position, int number, Color color)
         {
             this.position = position;
             this.number = number;
@@ -22,7 +24,7 @@ namespace Infected
         }
 
         // NUMERICAL DAMAGE ITEMS
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, int number, Microsoft.Xna.Framework.Color color)
+        public void Activate(Vector3 position, int number, Color color)
         {
             active = true;
             this.position = position;
@@ -32,7 +34,7 @@ namespace Infected
         }
 
         // TEXTURE DAMAGE ITEMS
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Color color)
+        public void Activate(Vector3 position, Color color)
         {
             active = true;
             this.position = position;

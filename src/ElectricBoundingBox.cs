@@ -1,3 +1,5 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
     public class ElectricBoundingBox
@@ -5,15 +7,15 @@ namespace Infected
         public int playerNumber;
         public int lifetime;
         public int damage;
-        public Microsoft.Xna.Framework.BoundingBox bb;
+        public BoundingBox bb;
 
-        public ElectricBoundingBox(int playerNumber, int lifetime, int damage, Microsoft.Xna.Framework.Vector3 min, Microsoft.Xna.Framework.Vector3 max)
+        public ElectricBoundingBox(int playerNumber, int lifetime, int damage, Vector3 min, Vector3 max)
         {
             this.playerNumber = playerNumber;
             this.lifetime = lifetime;
             this.damage = damage;
 
-            bb = new Microsoft.Xna.Framework.BoundingBox(min, max);
+            bb = new BoundingBox(min, max);
         }
     }
 }

@@ -1,15 +1,17 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
     public class GrenadeSphere
     {
         public bool active;
-        public Microsoft.Xna.Framework.Vector3 position;
+        public Vector3 position;
         public float radius;
         public float timer;
         public int playerNumber;
         public int grenadeType;
         public int weaponType;
-        public Microsoft.Xna.Framework.BoundingSphere bs = new Microsoft.Xna.Framework.BoundingSphere();
+        public BoundingSphere bs = new BoundingSphere();
 
         public int damage;
         public int poisonDamage;
@@ -19,7 +21,7 @@ namespace Infected
         {
         }
 
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, float radius, int playerNumber, int grenadeType, int weaponType, int damage, int poisonDamage)
+        public void Activate(Vector3 position, float radius, int playerNumber, int grenadeType, int weaponType, int damage, int poisonDamage)
         {
             active = true;
             this.position = position;

@@ -1,11 +1,13 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
     public class MeleeBoundingSphere
     {
         public int playerNumber;
-        public Microsoft.Xna.Framework.BoundingSphere bs;
+        public BoundingSphere bs;
 
-        public MeleeBoundingSphere(int playerNumber, Microsoft.Xna.Framework.BoundingSphere bs)
+        public MeleeBoundingSphere(int playerNumber, BoundingSphere bs)
         {
             this.playerNumber = playerNumber;
             this.bs = bs;
