@@ -267,32 +267,32 @@ namespace Infected
 
                             enemyManagerInterface.GetEnemyBacList[i].hitByBulletTimer = 0;
 
-                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(2))
+                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.RADIATION_BULLET))
                             {
                                 weaponType = 4;
                                 damageColor = Values.damageColors[3];
                                 bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].rangedDamage - enemyManagerInterface.GetEnemyBacList[i].protectionRadiation;
                             }
-                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(1))
+                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.POISON_BULLET))
                             {
                                 weaponType = 3;
                                 damageColor = Values.damageColors[2];
                                 bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].poisonAmmoDamage - enemyManagerInterface.GetEnemyBacList[i].protectionPoison;
                             }
-                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                             {
                                 weaponType = 1;
                                 damageColor = Values.damageColors[0];
                                 bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].piercingShotDamage - enemyManagerInterface.GetEnemyBacList[i].protectionPhysical;
                             }
-                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(3))
+                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.ELECTRIC_BULLET))
                             {
                                 weaponType = 2;
                                 damageColor = Values.damageColors[1];
                                 bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].stunShotDamage - enemyManagerInterface.GetEnemyBacList[i].protectionElectric;
                             }
 
-                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(2))
+                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.RADIATION_BULLET))
                             {
                                 if(bulletDamage > 0)
                                 {
@@ -315,7 +315,7 @@ namespace Infected
                                     ActivateDamageItem(enemyManagerInterface.GetEnemyBacList[i].position, bulletDamage, damageColor);
                                 }
                             }
-                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                             {
                                 if (bulletDamage > 0)
                                 {
@@ -338,7 +338,7 @@ namespace Infected
                                     ActivateDamageItem(enemyManagerInterface.GetEnemyBacList[i].position, bulletDamage, damageColor);
                                 }
                             }
-                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(3) && bulletDamage > 0)
+                            else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.ELECTRIC_BULLET) && bulletDamage > 0)
                             {
                                 if (enemyManagerInterface.GetEnemyBacList[i].giantBacteria)
                                 {
@@ -367,7 +367,7 @@ namespace Infected
                                 ActivateDamageItem(enemyManagerInterface.GetEnemyBacList[i].position, bulletDamage, damageColor);
                             }
 
-                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(1))
+                            if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.POISON_BULLET))
                             {
                                 if(bulletDamage > 0)
                                 {
@@ -402,7 +402,7 @@ namespace Infected
                                 }
                             }
 
-                            if (!weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                            if (!weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                             {
                                 weaponManagerInterface.GetBullets[j].active = false;
                             }
@@ -416,32 +416,32 @@ namespace Infected
                                 enemyManagerInterface.GetEnemyBoss[0].bulletNumber = j;
                                 enemyManagerInterface.GetEnemyBoss[0].hitByBulletTimer = 0;
 
-                                    if (weaponManagerInterface.GetBullets[j].bulletType.Equals(1))
+                                    if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.POISON_BULLET))
                                     {
                                         weaponType = 3;
                                         damageColor = Values.damageColors[2];
                                         bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].poisonAmmoDamage;
                                     }
-                                    else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(2))
+                                    else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.RADIATION_BULLET))
                                     {
                                         weaponType = 4;
                                         damageColor = Values.damageColors[3];
                                         bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].rangedDamage;
                                     }
-                                    else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(3))
+                                    else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.ELECTRIC_BULLET))
                                     {
                                         weaponType = 2;
                                         damageColor = Values.damageColors[1];
                                         bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].stunShotDamage;
                                     }
-                                    else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                                    else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                                     {
                                         weaponType = 1;
                                         damageColor = Values.damageColors[0];
                                         bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].piercingShotDamage;
                                     }
 
-                                    if (weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                                    if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                                     {
                                         if (!playerManagerInterface.GetPlayers[bulletOwner].bossGotHitWithPBullet)
                                         {
@@ -464,7 +464,7 @@ namespace Infected
                                         }
                                     }
 
-                                    if (!weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                                    if (!weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                                     {
                                         weaponManagerInterface.GetBullets[j].active = false;
                                     }
@@ -1162,44 +1162,44 @@ namespace Infected
 
                             if (bS1.Intersects(playerManagerInterface.GetPlayers[playerNumber].getBoundingSphere()))
                             {
-                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(2))
+                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.RADIATION_BULLET))
                                 {
                                     weaponType = 4;
                                     damageColor = Values.damageColors[3];
                                     bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].rangedDamage;
                                 }
-                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(1))
+                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.POISON_BULLET))
                                 {
                                     weaponType = 3;
                                     damageColor = Values.damageColors[2];
                                     bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].poisonAmmoDamage;
                                 }
-                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                                 {
                                     weaponType = 1;
                                     damageColor = Values.damageColors[0];
                                     bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].piercingShotDamage;
                                 }
-                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(3))
+                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.ELECTRIC_BULLET))
                                 {
                                     weaponType = 2;
                                     damageColor = Values.damageColors[1];
                                     bulletDamage = playerManagerInterface.GetPlayers[bulletOwner].stunShotDamage;
                                 }
 
-                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(2))
+                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.RADIATION_BULLET))
                                 {
                                     playerManagerInterface.GetPlayers[playerNumber].Injure(bulletDamage);
 
                                     ActivateDamageItem(playerManagerInterface.GetPlayers[playerNumber].position, bulletDamage, damageColor);
                                 }
-                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                                 {
                                     playerManagerInterface.GetPlayers[playerNumber].Injure(bulletDamage);
 
                                     ActivateDamageItem(playerManagerInterface.GetPlayers[playerNumber].position, bulletDamage, damageColor);
                                 }
-                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(3))
+                                else if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.ELECTRIC_BULLET))
                                 {
                                     spriteEffect.ActivateElectricStartAndEnd(playerManagerInterface.GetPlayers[playerNumber].position);
 
@@ -1208,7 +1208,7 @@ namespace Infected
                                     ActivateDamageItem(playerManagerInterface.GetPlayers[playerNumber].position, bulletDamage, damageColor);
                                 }
 
-                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(1))
+                                if (weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.POISON_BULLET))
                                 {
                                     if(bulletDamage > 0)
                                     {
@@ -1222,7 +1222,7 @@ namespace Infected
                                     }
                                 }
 
-                                if (!weaponManagerInterface.GetBullets[j].bulletType.Equals(4))
+                                if (!weaponManagerInterface.GetBullets[j].bulletType.Equals(Values.PHYSICAL_BULLET))
                                 {
                                     weaponManagerInterface.GetBullets[j].active = false;
                                 }
