@@ -194,8 +194,8 @@ namespace Infected
                         playersAreClose = true;
                         #region changes of second phase of this boss
                         teleTimer = 0;
-                        cameraInterface.GetCamera.bottom += 220f;
-                        Values.levelOffset += new Vector3(0f, 220f, 0f);
+                        cameraInterface.GetCamera.bottom += Values.TerrainSeparationDistance;
+                        Values.levelOffset += new Vector3(0f, Values.TerrainSeparationDistance, 0f);
                         foreach (PowerUp puu in powerUps.puList)
                         {
                             puu.active = false;

@@ -433,8 +433,8 @@ namespace Infected
             #endregion
 
             #region Move camera to next level
-            cameraInterface.GetCamera.bottom += 220;
-            Values.levelOffset += new Vector3(0, 220, 0);
+            cameraInterface.GetCamera.bottom += Values.TerrainSeparationDistance;
+            Values.levelOffset += new Vector3(0, Values.TerrainSeparationDistance, 0);
             #endregion
 
             #region Power-ups  & special quest item

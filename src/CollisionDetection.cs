@@ -311,7 +311,7 @@ namespace Infected
 
             bbThick = bbThickLevel1;
 
-            RaiseBoundingBoxesAtStart(220);
+            RaiseBoundingBoxesAtStart(Values.TerrainSeparationDistance);
 
             worldTeleport1 = Matrix.CreateScale(1.0f) * Matrix.CreateTranslation(new Vector3((bbTeleport1.Min.X + bbTeleport1.Max.X) / 2 - 5, bbTeleport1.Min.Y + 10, 0));
             worldTeleport2 = Matrix.CreateScale(1.0f) * Matrix.CreateTranslation(new Vector3((bbTeleport2.Min.X + bbTeleport2.Max.X) / 2 - 5, bbTeleport2.Min.Y + 10, 0));
