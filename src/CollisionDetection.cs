@@ -62,11 +62,11 @@ namespace Infected
         private bool suckingLock = false;
         private bool showStory = false;
         public PowerUps powerUps;
-        private System.Random randSQuest = new System.Random();
+        private Random randSQuest = new Random();
         public int questLock = 1, levelNumber = 1, weaponType = 1, r = 0;
         private int playerNumberHolder = 0, introLock = 0, bigBacs = 0, teleportSoundLock = 0, bossCount = 1000, bulletOwner = 1;
 
-        private System.Random randomStun;
+        private Random randomStun;
         public int stunCheck;
 
         private float rotateSign, teleTimer, gt;
