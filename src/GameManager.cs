@@ -53,7 +53,7 @@ namespace Infected
 
         float fontLength, fontHeight, screenWidth, screenHeight, height, gameOverTimer, centerText,
             i, fontScale, teleBubbleCounter, guiScale, guiQuestScale,
-            healthStrLength, slashLength, fireworksTimer, allOverTimer, guiBossScale = 0.5f, guiQuestFeedbacScale = 0.8f;
+            healthStrLength, slashLength, fireworksTimer, allOverTimer, guiBossScale = 0.5f, guiQuestFeedbackScale = 0.8f;
 
         bool sQuestGained, pQuestGained, pQuestFinished, sQuestFinished, bossHurt, hurtTheBossQuest, pQuestAppearing, sQuestAppearing;
 
@@ -75,8 +75,8 @@ namespace Infected
         Vector3 myVector3b = new Vector3(0, 0, 0);
         Viewport viewport;
 
-        Rectangle acidRect, guiRect, guiBgColorRect, guiWeaponRect, guiQuestRectPri, guiQuestRectSec, guiWeaponCutOutRect, guiBossRect, guiQuestFeedbacRec, guiQuestFeedbacRec2, quiQuestRewardRec, xLifeRect,
-            barBgRect, barFragRect, barFrontRect, safeRect, youWonRect, fullVieportRect;
+        Rectangle acidRect, guiRect, guiBgColorRect, guiWeaponRect, guiQuestRectPri, guiQuestRectSec, guiWeaponCutOutRect, guiBossRect, guiQuestFeedbackRec, guiQuestFeedbackRec2, guiQuestRewardRec, xLifeRect,
+            barBgRect, barFragRect, barFrontRect, safeRect, youWonRect, fullViewportRect;
 
         float arrowScale = 0.5f, worldScale;
         public static Rectangle creditRect;
@@ -271,7 +271,7 @@ namespace Infected
             barBgRect = new Rectangle(-1000, -1000, 0, 0);
             barFrontRect = new Rectangle(-1000, -1000, 0, 0);
 
-            fullVieportRect = new Rectangle(0, 0, viewport.Width, viewport.Height);
+            fullViewportRect = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
             pStrHealthList.Add(strP1Health);
             pStrHealthList.Add(strP2Health);
@@ -1909,7 +1909,7 @@ namespace Infected
 
             if (onGameOverScreen)
             {
-                spriteBatch.Draw(gameOverScreen, fullVieportRect, Color.White);
+                spriteBatch.Draw(gameOverScreen, fullViewportRect, Color.White);
             }
             else if (allInfected && gameOverTimer < allRunAsInfectedTime)
             {
@@ -2382,7 +2382,7 @@ namespace Infected
 
                 if (guiPQuestFeedbackTimer < 120f)
                 {
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
 
                 float speed = 7;
@@ -2391,25 +2391,25 @@ namespace Infected
                 {
                     float scale = 7 - (float)guiPQuestFeedbackTimer / speed * 6;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
                 else if (guiPQuestFeedbackTimer < 120f)
                 {
                     float scale = 4 - (float)(speed - 1) / speed * 3;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
 
                 if (guiPQuestBlinkTimer > 30 && guiPQuestBlinkTimer < 60 || (guiPQuestBlinkTimer > 90 && guiPQuestBlinkTimer < 120) || (guiPQuestBlinkTimer > 150 && guiPQuestBlinkTimer < 180) || guiPQuestBlinkTimer > 210)
@@ -2462,13 +2462,13 @@ namespace Infected
                     pQuestSoundLock = 0;
                     questFeedbackSpot = pQuestCompleteTex;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec2, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec2, Color.White);
                 }
                 else if (guiPQuestRewardFeedbackTimer < 360f)
                 {
                     questRewardFeedbackspot = pQuestRewardTexture;
 
-                    spriteBatch.Draw(questRewardFeedbackspot, quiQuestRewardRec, Color.White);
+                    spriteBatch.Draw(questRewardFeedbackspot, guiQuestRewardRec, Color.White);
                 }
             }
 
@@ -2485,25 +2485,25 @@ namespace Infected
                 {
                     float scale = 7 - (float)guiSQuestFeedbackTimer / speed * 6;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
                 else if (guiSQuestFeedbackTimer < 120f)
                 {
                     float scale = 4 - (float)(speed - 1) / speed * 3;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
 
                 if (guiSQuestBlinkTimer > 30 && guiSQuestBlinkTimer < 60 || (guiSQuestBlinkTimer > 90 && guiSQuestBlinkTimer < 120) || (guiSQuestBlinkTimer > 150 && guiSQuestBlinkTimer < 180) || guiSQuestBlinkTimer > 210)
@@ -2555,13 +2555,13 @@ namespace Infected
                 {
                     questFeedbackSpot = sQuestCompleteTex;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec2, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec2, Color.White);
                 }
                 else if (guiSQuestRewardFeedbackTimer < 360f)
                 {
                     questRewardFeedbackspot = sQuestRewardTexture;
 
-                    spriteBatch.Draw(questRewardFeedbackspot, quiQuestRewardRec, Color.White);
+                    spriteBatch.Draw(questRewardFeedbackspot, guiQuestRewardRec, Color.White);
                 }
             }
 #endregion
@@ -3134,17 +3134,17 @@ namespace Infected
             guiBossRect.X = viewport.Width / 2 - guiBossRect.Width / 2;
             guiBossRect.Y = safeRect.Bottom - guiBossRect.Height;
 
-            guiQuestFeedbacRec = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbacScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbacScale * worldScale));
-            guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-            guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+            guiQuestFeedbackRec = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbackScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbackScale * worldScale));
+            guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+            guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-            guiQuestFeedbacRec2 = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbacScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbacScale * worldScale));
-            guiQuestFeedbacRec2.X = viewport.Width / 2 - guiQuestFeedbacRec2.Width / 2;
-            guiQuestFeedbacRec2.Y = viewport.Height / 2 - guiQuestFeedbacRec2.Height / 2;
+            guiQuestFeedbackRec2 = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbackScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbackScale * worldScale));
+            guiQuestFeedbackRec2.X = viewport.Width / 2 - guiQuestFeedbackRec2.Width / 2;
+            guiQuestFeedbackRec2.Y = viewport.Height / 2 - guiQuestFeedbackRec2.Height / 2;
 
-            quiQuestRewardRec = new Rectangle(-1000, -1000, (int)(questRewardFeedbackspot.Width * guiQuestFeedbacScale * worldScale), (int)(questRewardFeedbackspot.Height * guiQuestFeedbacScale * worldScale));
-            quiQuestRewardRec.X = viewport.Width / 2 - quiQuestRewardRec.Width / 2;
-            quiQuestRewardRec.Y = viewport.Height / 2 - quiQuestRewardRec.Height / 2;
+            guiQuestRewardRec = new Rectangle(-1000, -1000, (int)(questRewardFeedbackspot.Width * guiQuestFeedbackScale * worldScale), (int)(questRewardFeedbackspot.Height * guiQuestFeedbackScale * worldScale));
+            guiQuestRewardRec.X = viewport.Width / 2 - guiQuestRewardRec.Width / 2;
+            guiQuestRewardRec.Y = viewport.Height / 2 - guiQuestRewardRec.Height / 2;
 
             bossBarPos = new Vector2(guiBossRect.X + 220 * guiBossScale * worldScale, guiBossRect.Y + 125 * guiBossScale * worldScale);
             bossBarMaxLength = (int)(595 * guiBossScale * worldScale);
