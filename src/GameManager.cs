@@ -780,7 +780,7 @@ namespace Infected
             // ACTIVATE DING BUBBLES
             for (int i = 0; i < playerManagerInterface.GetPlayers.Count; i++)
             {
-                float shopScale = 1;
+                float halfTextWidth = 1;
 
                 if (playerManagerInterface.GetPlayers[i].justRegenerated)
                 {
@@ -794,7 +794,7 @@ namespace Infected
                 if (playerManagerInterface.GetPlayers[i].switchedAbility)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility]).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility]).X / 2;
                     Color color = Color.White;
                     string ability = playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility];
                     if (ability == "charge" || ability == "berserk" || ability == "spikeball")
@@ -816,43 +816,43 @@ namespace Infected
                     }
 
                     ActivateItem(0, 60, playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility].ToUpper(),
-                        pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100, color, 0.01f, levelUpFont, false);
+                        pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100, color, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].switchedAbility = false;
                 }
 
                 if (playerManagerInterface.GetPlayers[i].gotPowerUp == 1)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(strFullHealth).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(strFullHealth).X / 2;
 
-                    ActivateItem(0, 60, strFullHealth, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, strFullHealth, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
                 else if (playerManagerInterface.GetPlayers[i].gotPowerUp == 2)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(strFullEnergy).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(strFullEnergy).X / 2;
 
-                    ActivateItem(0, 60, strFullEnergy, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, strFullEnergy, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
                 else if (playerManagerInterface.GetPlayers[i].gotPowerUp == 3)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(strPlusPoints).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(strPlusPoints).X / 2;
 
-                    ActivateItem(0, 60, strPlusPoints, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, strPlusPoints, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
                 else if (playerManagerInterface.GetPlayers[i].gotPowerUp == 4)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(questItemPlusPoints).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(questItemPlusPoints).X / 2;
 
-                    ActivateItem(0, 60, questItemPlusPoints, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, questItemPlusPoints, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
