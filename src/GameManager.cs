@@ -2775,12 +2775,12 @@ namespace Infected
                         if (playerManagerInterface.GetPlayers[i].isInfected)
                         {
                             spriteBatch.Draw(lostArrow, pos, null, Color.Green,
-                               angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                               angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                         }
                         else
                         {
                             spriteBatch.Draw(lostArrow, pos, null, Values.playerColors[i],
-                               angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                               angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                         }
                     }
                 }
@@ -2823,7 +2823,7 @@ namespace Infected
 
                 float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                 spriteBatch.Draw(lostArrow, pos, null, Color.SlateGray,
-                   angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                   angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
             }
         }
 
@@ -2863,7 +2863,7 @@ namespace Infected
 
                 float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                 spriteBatch.Draw(lostArrow, pos, null, Color.SlateGray,
-                   angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                   angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
             }
         }
 
@@ -2972,7 +2972,7 @@ namespace Infected
 
                     float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                     spriteBatch.Draw(sqArrow, pos, null, Color.White,
-                       angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                       angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                 }
             }
         }
@@ -3052,7 +3052,7 @@ namespace Infected
 
                     float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                     spriteBatch.Draw(pqArrow, pos, null, Color.White,
-                       angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                       angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                 }
             }
         }

@@ -93,7 +93,7 @@ namespace Infected
             int width = 50;
 
             arrowRightRect = new Rectangle((int)(saferect.Right - 100 * menuScale), (int)(viewport.Height/2 - (height / 2 * menuScale)), (int)(width * menuScale), (int)(height * menuScale));
-            arrowLeftRect = new Rectangle((int)saferect.Left, (int)(viewport.Height / 2 - (height / 2 * menuScale)), (int)(width * menuScale), (int)(height * menuScale));
+            arrowLeftRect = new Rectangle(saferect.Left, (int)(viewport.Height / 2 - (height / 2 * menuScale)), (int)(width * menuScale), (int)(height * menuScale));
             
         }
 

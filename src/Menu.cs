@@ -2040,7 +2040,7 @@ namespace Infected
             if (menuName == "abilities")
             {
                 abilityBubbleRec.Y = (int)(ajposition.Y + ((spriteFont.LineSpacing * 4 + 20) * this.menuScale));
-                abilityBubbleRec.Height = safeRect.Height - (int)(abilityBubbleRec.Y);
+                abilityBubbleRec.Height = safeRect.Height - abilityBubbleRec.Y;
                 abilityBubbleRec.Width = (int)(abilityBubbleBerserk.Width * ((float)abilityBubbleRec.Height / (float)abilityBubbleBerserk.Height));
 
                 abilityBubbleRec.X = viewport.Width / 2 - abilityBubbleRec.Width / 2;
@@ -2708,7 +2708,7 @@ namespace Infected
         {
             GammaRamp ramp = graphics.GraphicsDevice.GetGammaRamp();
 
-            value = (float)MathHelper.Clamp(value, -1f, 1f);
+            value = MathHelper.Clamp(value, -1f, 1f);
             short[] red = new short[256];
             short[] green = new short[256];
             short[] blue = new short[256];

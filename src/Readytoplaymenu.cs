@@ -75,7 +75,7 @@ namespace Infected
             
             for (int i = 0; i < tutorialImageList.Count; i++)
             {
-                imagePosList.Add((int)viewport.TitleSafeArea.Left + (int)(viewport.TitleSafeArea.Width * border) + viewport.Width * i);
+                imagePosList.Add(viewport.TitleSafeArea.Left + (int)(viewport.TitleSafeArea.Width * border) + viewport.Width * i);
             }
             
             screenRec = new Rectangle(0, 0, viewport.Width, viewport.Height);
