@@ -37,7 +37,7 @@ namespace Infected
         Vector3 pos2;
         Vector3 pos3;
         Vector3 pos4;
-        public int low = 220;
+        public int low = Values.TerrainSeparationDistance;
 
         KeyboardState kState;
 
@@ -161,7 +161,7 @@ namespace Infected
 
         public void AddLevel(Vector3 color1, Vector3 color2)
         {
-            low += 220;
+            low += Values.TerrainSeparationDistance;
             
             pos = new Vector3(0, levels[levels.Count - 1].position.Y + Values.TerrainSeparationDistance, moveZ);
             // Empty terrain
