@@ -32,7 +32,7 @@ namespace Infected
         PlayerManagerInterface playerManagerInterface;
         WeaponManagerInterface weaponManagerInterface;
         CameraInterface cameraInterface;
-        Microsoft.Xna.Framework.Game game;
+        Game game;
         GraphicsDeviceManager gdm;
 
         List<SpriteEffect> spriteEffectList = new List<SpriteEffect>(100);
@@ -155,7 +155,7 @@ namespace Infected
 
         bool allInfected;
         public bool playersDead, paused, onGameOverScreen;
-        public GameManager(Microsoft.Xna.Framework.Game game, SpriteBatch spriteBatch, LevelManager levelManager, CollisionDetection collisionDetection, SpriteEffect spriteEffect,
+        public GameManager(Game game, SpriteBatch spriteBatch, LevelManager levelManager, CollisionDetection collisionDetection, SpriteEffect spriteEffect,
             GraphicsDeviceManager gdm) : base(game)
         {
             enemyManagerInterface = (EnemyManagerInterface)Game.Services.GetService(typeof(EnemyManagerInterface));

@@ -280,7 +280,7 @@ namespace Infected
             }
 
             string filepath = Path.Combine(StorageContainer.TitleLocation, HighScoresFilename);
-            if (!System.IO.File.Exists(filepath))
+            if (!File.Exists(filepath))
             {
                 HighScoreData data = new HighScoreData(5);
                 data.PlayerName[0] = "LAB";
