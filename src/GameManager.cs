@@ -685,7 +685,7 @@ namespace Infected
 
             for (int i = 0; i < playerManagerInterface.GetPlayers.Count; i++)
             {
-                if (playerManagerInterface.GetPlayers[i].isPlaying && playerManagerInterface.GetPlayers[i].gameOver && !collisionDetection.gameOver && !collisionDetection.gameOver)
+                if (playerManagerInterface.GetPlayers[i].isPlaying && playerManagerInterface.GetPlayers[i].gameOver && !collisionDetection.gameOver)
                 {
                     gameOverTimer += gameTime.ElapsedGameTime.Milliseconds;
                     onGameOverScreen = true;
