@@ -47,7 +47,7 @@ namespace Infected
         Vector2 loadingPos;
 
         Rectangle screenRec;
-        SpriteFont ajFont;
+        SpriteFont tbpBigFont;
 
         float menuScale = 1.0f;
 
@@ -79,10 +79,10 @@ namespace Infected
             }
             
             screenRec = new Rectangle(0, 0, viewport.Width, viewport.Height);
-            ajFont = base.Game.Content.Load<SpriteFont>("Fonts/TBPBig");
-            readyPos = new Vector2(viewport.Width - ajFont.MeasureString(strReady).X * menuScale * 1.5f,viewport.Height -  ajFont.MeasureString(strReady).Y * 1.5f * menuScale);
-            pressPos = new Vector2(viewport.Width - ajFont.MeasureString(strPressA).X * menuScale * 2,viewport.Height -  ajFont.MeasureString(strPressA).Y * 3 * menuScale);
-            loadingPos = new Vector2(viewport.Width - ajFont.MeasureString("LOADING...").X * menuScale * 2, viewport.Height - ajFont.MeasureString(strLoading).Y * 3 * menuScale);
+            tbpBigFont = base.Game.Content.Load<SpriteFont>("Fonts/TBPBig");
+            readyPos = new Vector2(viewport.Width - tbpBigFont.MeasureString(strReady).X * menuScale * 1.5f,viewport.Height -  tbpBigFont.MeasureString(strReady).Y * 1.5f * menuScale);
+            pressPos = new Vector2(viewport.Width - tbpBigFont.MeasureString(strPressA).X * menuScale * 2,viewport.Height -  tbpBigFont.MeasureString(strPressA).Y * 3 * menuScale);
+            loadingPos = new Vector2(viewport.Width - tbpBigFont.MeasureString("LOADING...").X * menuScale * 2, viewport.Height - tbpBigFont.MeasureString(strLoading).Y * 3 * menuScale);
 
             messages.Add("Press jump two times to double jump!");
             messages.Add("Save your friends if they get infected!");
@@ -90,11 +90,11 @@ namespace Infected
             messages.Add("Try charging the macrophage");
             messages.Add("Bacteria builds resistance");
 
-            float y = viewport.Height - ajFont.MeasureString("A").Y * 2 * menuScale;
+            float y = viewport.Height - tbpBigFont.MeasureString("A").Y * 2 * menuScale;
 
             for(int i = 0; i < messages.Count; i++)
             {
-                textPosList.Add(new Vector2(viewport.Width / 2 - ajFont.MeasureString(messages[i]).X * menuScale / 2, y));
+                textPosList.Add(new Vector2(viewport.Width / 2 - tbpBigFont.MeasureString(messages[i]).X * menuScale / 2, y));
             }
 
             gamePadState1 = GamePad.GetState(PlayerIndex.One);
@@ -226,12 +226,12 @@ namespace Infected
             spriteBatch.Begin();
             
             spriteBatch.Draw(background, screenRec, Color.White);
-            spriteBatch.DrawString(ajFont, messages[currentString], textPosList[currentString], textColor, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(tbpBigFont, messages[currentString], textPosList[currentString], textColor, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);
 
             if (loadingFinished)
             {
-                spriteBatch.DrawString(ajFont, strPressA, pressPos + new Vector2(2, 2), Color.Black, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);
-                spriteBatch.DrawString(ajFont, strPressA, pressPos, Color.LimeGreen, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);                
+                spriteBatch.DrawString(tbpBigFont, strPressA, pressPos + new Vector2(2, 2), Color.Black, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);
+                spriteBatch.DrawString(tbpBigFont, strPressA, pressPos, Color.LimeGreen, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);                
             }
             else
             {
@@ -249,8 +249,8 @@ namespace Infected
                     addDotTimer = 0;
                 }
 
-                spriteBatch.DrawString(ajFont, strLoading, loadingPos + new Vector2(2, 2), Color.Black, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);
-                spriteBatch.DrawString(ajFont, strLoading, loadingPos, Color.Red, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);    
+                spriteBatch.DrawString(tbpBigFont, strLoading, loadingPos + new Vector2(2, 2), Color.Black, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);
+                spriteBatch.DrawString(tbpBigFont, strLoading, loadingPos, Color.Red, 0, new Vector2(0, 0), menuScale, SpriteEffects.None, 0);    
             }
 
             spriteBatch.End();
