@@ -32,7 +32,7 @@ namespace Infected
         PlayerManagerInterface playerManagerInterface;
         WeaponManagerInterface weaponManagerInterface;
         CameraInterface cameraInterface;
-        Microsoft.Xna.Framework.Game game;
+        Game game;
         GraphicsDeviceManager gdm;
 
         List<SpriteEffect> spriteEffectList = new List<SpriteEffect>(100);
@@ -53,7 +53,7 @@ namespace Infected
 
         float fontLength, fontHeight, screenWidth, screenHeight, height, gameOverTimer, centerText,
             i, fontScale, teleBubbleCounter, guiScale, guiQuestScale,
-            healthStrLength, slashLength, fireworksTimer, allOverTimer, guiBossScale = 0.5f, guiQuestFeedbacScale = 0.8f;
+            healthStrLength, slashLength, fireworksTimer, allOverTimer, guiBossScale = 0.5f, guiQuestFeedbackScale = 0.8f;
 
         bool sQuestGained, pQuestGained, pQuestFinished, sQuestFinished, bossHurt, hurtTheBossQuest, pQuestAppearing, sQuestAppearing;
 
@@ -75,8 +75,8 @@ namespace Infected
         Vector3 myVector3b = new Vector3(0, 0, 0);
         Viewport viewport;
 
-        Rectangle acidRect, guiRect, guiBgColorRect, guiWeaponRect, guiQuestRectPri, guiQuestRectSec, guiWeaponCutOutRect, guiBossRect, guiQuestFeedbacRec, guiQuestFeedbacRec2, quiQuestRewardRec, xLifeRect,
-            barBgRect, barFragRect, barFrontRect, safeRect, youWonRect, fullVieportRect;
+        Rectangle acidRect, guiRect, guiBgColorRect, guiWeaponRect, guiQuestRectPri, guiQuestRectSec, guiWeaponCutOutRect, guiBossRect, guiQuestFeedbackRec, guiQuestFeedbackRec2, guiQuestRewardRec, xLifeRect,
+            barBgRect, barFragRect, barFrontRect, safeRect, youWonRect, fullViewportRect;
 
         float arrowScale = 0.5f, worldScale;
         public static Rectangle creditRect;
@@ -155,7 +155,7 @@ namespace Infected
 
         bool allInfected;
         public bool playersDead, paused, onGameOverScreen;
-        public GameManager(Microsoft.Xna.Framework.Game game, SpriteBatch spriteBatch, LevelManager levelManager, CollisionDetection collisionDetection, SpriteEffect spriteEffect,
+        public GameManager(Game game, SpriteBatch spriteBatch, LevelManager levelManager, CollisionDetection collisionDetection, SpriteEffect spriteEffect,
             GraphicsDeviceManager gdm) : base(game)
         {
             enemyManagerInterface = (EnemyManagerInterface)Game.Services.GetService(typeof(EnemyManagerInterface));
@@ -271,7 +271,7 @@ namespace Infected
             barBgRect = new Rectangle(-1000, -1000, 0, 0);
             barFrontRect = new Rectangle(-1000, -1000, 0, 0);
 
-            fullVieportRect = new Rectangle(0, 0, viewport.Width, viewport.Height);
+            fullViewportRect = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
             pStrHealthList.Add(strP1Health);
             pStrHealthList.Add(strP2Health);
@@ -685,7 +685,7 @@ namespace Infected
 
             for (int i = 0; i < playerManagerInterface.GetPlayers.Count; i++)
             {
-                if (playerManagerInterface.GetPlayers[i].isPlaying && playerManagerInterface.GetPlayers[i].gameOver && !collisionDetection.gameOver && !collisionDetection.gameOver)
+                if (playerManagerInterface.GetPlayers[i].isPlaying && playerManagerInterface.GetPlayers[i].gameOver && !collisionDetection.gameOver)
                 {
                     gameOverTimer += gameTime.ElapsedGameTime.Milliseconds;
                     onGameOverScreen = true;
@@ -780,7 +780,7 @@ namespace Infected
             // ACTIVATE DING BUBBLES
             for (int i = 0; i < playerManagerInterface.GetPlayers.Count; i++)
             {
-                float shopScale = 1;
+                float halfTextWidth = 1;
 
                 if (playerManagerInterface.GetPlayers[i].justRegenerated)
                 {
@@ -794,7 +794,7 @@ namespace Infected
                 if (playerManagerInterface.GetPlayers[i].switchedAbility)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility]).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility]).X / 2;
                     Color color = Color.White;
                     string ability = playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility];
                     if (ability == "charge" || ability == "berserk" || ability == "spikeball")
@@ -816,43 +816,43 @@ namespace Infected
                     }
 
                     ActivateItem(0, 60, playerManagerInterface.GetPlayers[i].abilityList[playerManagerInterface.GetPlayers[i].currentAbility].ToUpper(),
-                        pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100, color, 0.01f, levelUpFont, false);
+                        pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100, color, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].switchedAbility = false;
                 }
 
                 if (playerManagerInterface.GetPlayers[i].gotPowerUp == 1)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(strFullHealth).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(strFullHealth).X / 2;
 
-                    ActivateItem(0, 60, strFullHealth, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, strFullHealth, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
                 else if (playerManagerInterface.GetPlayers[i].gotPowerUp == 2)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(strFullEnergy).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(strFullEnergy).X / 2;
 
-                    ActivateItem(0, 60, strFullEnergy, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, strFullEnergy, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
                 else if (playerManagerInterface.GetPlayers[i].gotPowerUp == 3)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(strPlusPoints).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(strPlusPoints).X / 2;
 
-                    ActivateItem(0, 60, strPlusPoints, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, strPlusPoints, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
                 else if (playerManagerInterface.GetPlayers[i].gotPowerUp == 4)
                 {
                     pos2D = Get2Dfrom3D(playerManagerInterface.GetPlayers[i].position, 15);
-                    shopScale = playerScoreFont.MeasureString(questItemPlusPoints).X / 2;
+                    halfTextWidth = playerScoreFont.MeasureString(questItemPlusPoints).X / 2;
 
-                    ActivateItem(0, 60, questItemPlusPoints, pos2D.X - shopScale, pos2D.Y, pos2D.X - shopScale, pos2D.Y - 100,
+                    ActivateItem(0, 60, questItemPlusPoints, pos2D.X - halfTextWidth, pos2D.Y, pos2D.X - halfTextWidth, pos2D.Y - 100,
                         Color.White, 0.01f, levelUpFont, false);
                     playerManagerInterface.GetPlayers[i].gotPowerUp = 0;
                 }
@@ -1909,7 +1909,7 @@ namespace Infected
 
             if (onGameOverScreen)
             {
-                spriteBatch.Draw(gameOverScreen, fullVieportRect, Color.White);
+                spriteBatch.Draw(gameOverScreen, fullViewportRect, Color.White);
             }
             else if (allInfected && gameOverTimer < allRunAsInfectedTime)
             {
@@ -2382,7 +2382,7 @@ namespace Infected
 
                 if (guiPQuestFeedbackTimer < 120f)
                 {
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
 
                 float speed = 7;
@@ -2391,25 +2391,25 @@ namespace Infected
                 {
                     float scale = 7 - (float)guiPQuestFeedbackTimer / speed * 6;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
                 else if (guiPQuestFeedbackTimer < 120f)
                 {
                     float scale = 4 - (float)(speed - 1) / speed * 3;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
 
                 if (guiPQuestBlinkTimer > 30 && guiPQuestBlinkTimer < 60 || (guiPQuestBlinkTimer > 90 && guiPQuestBlinkTimer < 120) || (guiPQuestBlinkTimer > 150 && guiPQuestBlinkTimer < 180) || guiPQuestBlinkTimer > 210)
@@ -2462,13 +2462,13 @@ namespace Infected
                     pQuestSoundLock = 0;
                     questFeedbackSpot = pQuestCompleteTex;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec2, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec2, Color.White);
                 }
                 else if (guiPQuestRewardFeedbackTimer < 360f)
                 {
                     questRewardFeedbackspot = pQuestRewardTexture;
 
-                    spriteBatch.Draw(questRewardFeedbackspot, quiQuestRewardRec, Color.White);
+                    spriteBatch.Draw(questRewardFeedbackspot, guiQuestRewardRec, Color.White);
                 }
             }
 
@@ -2485,25 +2485,25 @@ namespace Infected
                 {
                     float scale = 7 - (float)guiSQuestFeedbackTimer / speed * 6;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
                 else if (guiSQuestFeedbackTimer < 120f)
                 {
                     float scale = 4 - (float)(speed - 1) / speed * 3;
 
-                    guiQuestFeedbacRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
-                    guiQuestFeedbacRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Width = (int)(questFeedbackSpot.Width * scale * 0.6f * worldScale);
+                    guiQuestFeedbackRec.Height = (int)(questFeedbackSpot.Height * scale * 0.6f * worldScale);
 
-                    guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-                    guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+                    guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+                    guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec, Color.White);
                 }
 
                 if (guiSQuestBlinkTimer > 30 && guiSQuestBlinkTimer < 60 || (guiSQuestBlinkTimer > 90 && guiSQuestBlinkTimer < 120) || (guiSQuestBlinkTimer > 150 && guiSQuestBlinkTimer < 180) || guiSQuestBlinkTimer > 210)
@@ -2555,13 +2555,13 @@ namespace Infected
                 {
                     questFeedbackSpot = sQuestCompleteTex;
 
-                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbacRec2, Color.White);
+                    spriteBatch.Draw(questFeedbackSpot, guiQuestFeedbackRec2, Color.White);
                 }
                 else if (guiSQuestRewardFeedbackTimer < 360f)
                 {
                     questRewardFeedbackspot = sQuestRewardTexture;
 
-                    spriteBatch.Draw(questRewardFeedbackspot, quiQuestRewardRec, Color.White);
+                    spriteBatch.Draw(questRewardFeedbackspot, guiQuestRewardRec, Color.White);
                 }
             }
 #endregion
@@ -2775,12 +2775,12 @@ namespace Infected
                         if (playerManagerInterface.GetPlayers[i].isInfected)
                         {
                             spriteBatch.Draw(lostArrow, pos, null, Color.Green,
-                               angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                               angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                         }
                         else
                         {
                             spriteBatch.Draw(lostArrow, pos, null, Values.playerColors[i],
-                               angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                               angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                         }
                     }
                 }
@@ -2823,7 +2823,7 @@ namespace Infected
 
                 float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                 spriteBatch.Draw(lostArrow, pos, null, Color.SlateGray,
-                   angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                   angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
             }
         }
 
@@ -2863,7 +2863,7 @@ namespace Infected
 
                 float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                 spriteBatch.Draw(lostArrow, pos, null, Color.SlateGray,
-                   angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                   angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
             }
         }
 
@@ -2972,7 +2972,7 @@ namespace Infected
 
                     float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                     spriteBatch.Draw(sqArrow, pos, null, Color.White,
-                       angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                       angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                 }
             }
         }
@@ -3052,7 +3052,7 @@ namespace Infected
 
                     float angle = (float)Math.Atan2(pos.Y - m.Y, pos.X - m.X);
                     spriteBatch.Draw(pqArrow, pos, null, Color.White,
-                       angle, new Vector2((int)(lostArrow.Width / 2), (int)(lostArrow.Height / 2)), arrowScale, SpriteEffects.None, 0);
+                       angle, new Vector2(lostArrow.Width / 2, lostArrow.Height / 2), arrowScale, SpriteEffects.None, 0);
                 }
             }
         }
@@ -3134,17 +3134,17 @@ namespace Infected
             guiBossRect.X = viewport.Width / 2 - guiBossRect.Width / 2;
             guiBossRect.Y = safeRect.Bottom - guiBossRect.Height;
 
-            guiQuestFeedbacRec = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbacScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbacScale * worldScale));
-            guiQuestFeedbacRec.X = viewport.Width / 2 - guiQuestFeedbacRec.Width / 2;
-            guiQuestFeedbacRec.Y = viewport.Height / 2 - guiQuestFeedbacRec.Height / 2;
+            guiQuestFeedbackRec = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbackScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbackScale * worldScale));
+            guiQuestFeedbackRec.X = viewport.Width / 2 - guiQuestFeedbackRec.Width / 2;
+            guiQuestFeedbackRec.Y = viewport.Height / 2 - guiQuestFeedbackRec.Height / 2;
 
-            guiQuestFeedbacRec2 = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbacScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbacScale * worldScale));
-            guiQuestFeedbacRec2.X = viewport.Width / 2 - guiQuestFeedbacRec2.Width / 2;
-            guiQuestFeedbacRec2.Y = viewport.Height / 2 - guiQuestFeedbacRec2.Height / 2;
+            guiQuestFeedbackRec2 = new Rectangle(-1000, -1000, (int)(questFeedbackSpot.Width * guiQuestFeedbackScale * worldScale), (int)(questFeedbackSpot.Height * guiQuestFeedbackScale * worldScale));
+            guiQuestFeedbackRec2.X = viewport.Width / 2 - guiQuestFeedbackRec2.Width / 2;
+            guiQuestFeedbackRec2.Y = viewport.Height / 2 - guiQuestFeedbackRec2.Height / 2;
 
-            quiQuestRewardRec = new Rectangle(-1000, -1000, (int)(questRewardFeedbackspot.Width * guiQuestFeedbacScale * worldScale), (int)(questRewardFeedbackspot.Height * guiQuestFeedbacScale * worldScale));
-            quiQuestRewardRec.X = viewport.Width / 2 - quiQuestRewardRec.Width / 2;
-            quiQuestRewardRec.Y = viewport.Height / 2 - quiQuestRewardRec.Height / 2;
+            guiQuestRewardRec = new Rectangle(-1000, -1000, (int)(questRewardFeedbackspot.Width * guiQuestFeedbackScale * worldScale), (int)(questRewardFeedbackspot.Height * guiQuestFeedbackScale * worldScale));
+            guiQuestRewardRec.X = viewport.Width / 2 - guiQuestRewardRec.Width / 2;
+            guiQuestRewardRec.Y = viewport.Height / 2 - guiQuestRewardRec.Height / 2;
 
             bossBarPos = new Vector2(guiBossRect.X + 220 * guiBossScale * worldScale, guiBossRect.Y + 125 * guiBossScale * worldScale);
             bossBarMaxLength = (int)(595 * guiBossScale * worldScale);
