@@ -1,18 +1,20 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
     public class Acid
     {
         public bool active;
-        public Microsoft.Xna.Framework.Vector3 position;
+        public Vector3 position;
         public int lifetime;
         public int damage;
-        public Microsoft.Xna.Framework.BoundingSphere bs = new Microsoft.Xna.Framework.BoundingSphere(new Microsoft.Xna.Framework.Vector3(0, -100, 0), 1);
+        public BoundingSphere bs = new BoundingSphere(new Vector3(0, -100, 0), 1);
 
         public Acid()
         {
         }
 
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, int damage, int level)
+        public void Activate(Vector3 position, int damage, int level)
         {
             active = true;
             this.position = position;
@@ -20,7 +22,7 @@ namespace Infected
             this.damage = damage + level;
         }
 
-        public Microsoft.Xna.Framework.BoundingSphere GetBoundingSphere()
+        public BoundingSphere GetBoundingSphere()
         {
             bs.Center.X = position.X;
             bs.Center.Y = position.Y;

@@ -1,19 +1,21 @@
+using Microsoft.Xna.Framework;
+
 namespace Infected
 {
     public class BacteriaSpit
     {
         public bool active;
-        public Microsoft.Xna.Framework.Vector3 position;
-        public Microsoft.Xna.Framework.Vector3 direction;
+        public Vector3 position;
+        public Vector3 direction;
         public int lifetime;
         public int damage;
-        public Microsoft.Xna.Framework.BoundingSphere bs = new Microsoft.Xna.Framework.BoundingSphere(new Microsoft.Xna.Framework.Vector3(0, -100, 0), 1);
+        public BoundingSphere bs = new BoundingSphere(new Vector3(0, -100, 0), 1);
 
         public BacteriaSpit()
         {
         }
 
-        public void Activate(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Vector3 direction, int damage, int level)
+        public void Activate(Vector3 position, Vector3 direction, int damage, int level)
         {
             active = true;
             this.position = position;
@@ -22,7 +24,7 @@ namespace Infected
             this.damage = damage + level;
         }
 
-        public Microsoft.Xna.Framework.BoundingSphere GetBoundingSphere()
+        public BoundingSphere GetBoundingSphere()
         {
             bs.Center.X = position.X;
             bs.Center.Y = position.Y;
