@@ -115,7 +115,7 @@ namespace Infected
             {
                 if (enemyManagerInterface.GetEnemyBoss.Count > 0 && !state3 && !state1)
                 {
-                    if (enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBacList[i].getBoundingSphere()) && enemyManagerInterface.GetEnemyBacList[i].infected == false && enemyManagerInterface.GetEnemyBacList[i].dying == false && !enemyManagerInterface.GetEnemyBoss[0].hurt)
+                    if (enemyManagerInterface.GetEnemyBoss[0].getBoundingBox().Intersects(enemyManagerInterface.GetEnemyBacList[i].getBoundingSphere()) && enemyManagerInterface.GetEnemyBacList[i].infected == false && enemyManagerInterface.GetEnemyBacList[i].dying == false && !enemyManagerInterface.GetEnemyBoss[0].hurt)
                     {
                         if (enemyManagerInterface.GetEnemyBacList[i].intersects == false)
                         {
@@ -325,7 +325,7 @@ namespace Infected
                     {
                         if (!playerManagerInterface.GetPlayers[i].berserk && !playerManagerInterface.GetPlayers[i].spikeBall && !playerManagerInterface.GetPlayers[i].isInfected) // player bounding sphere intercepting the enemy's 
                         {
-                            if (enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere().Intersects(playerManagerInterface.GetPlayers[i].getBoundingSphere()))
+                            if (enemyManagerInterface.GetEnemyBoss[0].getBoundingBox().Intersects(playerManagerInterface.GetPlayers[i].getBoundingSphere()))
                             {//player hit by boss enemy
                                 attackbossTimer += gameTime.ElapsedGameTime.Milliseconds;
                                 if (enemyManagerInterface.GetEnemyBoss[0].charge) //boss charge damage
@@ -439,7 +439,7 @@ namespace Infected
                          * */
                         if (playerManagerInterface.GetPlayers[i].meleeAttacked && !playerManagerInterface.GetPlayers[i].hitBoss)
                         {
-                            if (playerManagerInterface.GetPlayers[i].getWeaponBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()))
+                            if (playerManagerInterface.GetPlayers[i].getWeaponBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()))
                             {
                                 damageColor = Values.damageColors[0];
                                 soundInterface.GetSounds.PlaySwing();

@@ -410,7 +410,7 @@ namespace Infected
                         }
                         else if (enemyManagerInterface.GetEnemyBoss.Count > 0 && state2)
                         {
-                            if (enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere().Intersects(weaponManagerInterface.GetBullets[j].getBoundingSphere()) &&
+                            if (enemyManagerInterface.GetEnemyBoss[0].getBoundingBox().Intersects(weaponManagerInterface.GetBullets[j].getBoundingSphere()) &&
                         !enemyManagerInterface.GetEnemyBoss[0].bulletNumber.Equals(j))
                             {
                                 enemyManagerInterface.GetEnemyBoss[0].bulletNumber = j;
@@ -1024,7 +1024,7 @@ namespace Infected
                     {
                         BoundingSphere bs1 = playerManagerInterface.GetPlayers[playerNumber].getBoundingSphere();
 
-                        if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()) && !playerManagerInterface.GetPlayers[playerNumber].hitWithJolt)
+                        if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()) && !playerManagerInterface.GetPlayers[playerNumber].hitWithJolt)
                         {
                             weaponType = 2;
                             damageColor = Values.damageColors[1];
@@ -1058,7 +1058,7 @@ namespace Infected
                     {
                         BoundingSphere bs1 = playerManagerInterface.GetPlayers[playerNumber].getBoundingSphere();
 
-                        if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()) && !playerManagerInterface.GetPlayers[playerNumber].hitWithJolt)
+                        if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()) && !playerManagerInterface.GetPlayers[playerNumber].hitWithJolt)
                         {
                             weaponType = 3;
                             damageColor = Values.damageColors[2];
@@ -1085,7 +1085,7 @@ namespace Infected
                     {
                         BoundingSphere bs1 = playerManagerInterface.GetPlayers[playerNumber].getBoundingSphere();
 
-                        if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()) && 
+                        if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()) && 
                             !playerManagerInterface.GetPlayers[playerNumber].hitWithCharge 
                             && !playerManagerInterface.GetPlayers[playerNumber].falling
                             && !enemyManagerInterface.GetEnemyBoss[0].hurt)
@@ -1121,7 +1121,7 @@ namespace Infected
                 {
                     BoundingSphere bs1 = playerManagerInterface.GetPlayers[playerNumber].getBoundingSphere();
 
-                    if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()))
+                    if (bs1.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()))
                     {
                         if (!playerManagerInterface.GetPlayers[playerNumber].hitWithSpikeBall
                                 || !enemyManagerInterface.GetEnemyBoss[0].gotSpikeballed)
@@ -1343,7 +1343,7 @@ namespace Infected
                         }
 
                         if (enemyManagerInterface.GetEnemyBoss.Count > 0 && !state3 && !state1 &&
-                            electricBBList[i].bb.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()) &&
+                            electricBBList[i].bb.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()) &&
                             enemyManagerInterface.GetEnemyBoss[0].electricBoltNumber != i)
                         {
                             damageColor = Values.damageColors[1];
@@ -1412,7 +1412,7 @@ namespace Infected
                     }
 
                     if (enemyManagerInterface.GetEnemyBoss.Count > 0 && !state3 && !state1 && state2 &&
-                        splash[i].bs.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()))
+                        splash[i].bs.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()))
                     {
                         enemyManagerInterface.GetEnemyBoss[0].Injure(1);
                     }
@@ -1472,7 +1472,7 @@ namespace Infected
                     }
 
                     if (enemyManagerInterface.GetEnemyBoss.Count > 0 && !state3 && !state1 &&
-                        weaponManagerInterface.GetWeaponManager.physicalTower.towers[k].boundingSphere.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere())
+                        weaponManagerInterface.GetWeaponManager.physicalTower.towers[k].boundingSphere.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox())
                         && enemyManagerInterface.GetEnemyBoss[0].towerNumber != k)
                     {
                         damage = playerManagerInterface.GetPlayers[weaponManagerInterface.GetWeaponManager.physicalTower.towers[k].playerNumber - 1].meleeTowerDamage / numberOfPlayers; 

@@ -83,7 +83,7 @@ namespace Infected
                         }
                     }
 
-                    if (weaponManagerInterface.GetWeaponsGrenade[i].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()) && !state3)
+                    if (weaponManagerInterface.GetWeaponsGrenade[i].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()) && !state3)
                     {
                         weaponManagerInterface.GetWeaponsGrenade[i].grenadeHit = true;
                     }
@@ -369,7 +369,7 @@ namespace Infected
                     }
 
                     if (enemyManagerInterface.GetEnemyBoss.Count > 0 &&
-                        grenadeSphereList[index].bs.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere())    &&
+                        grenadeSphereList[index].bs.Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox())    &&
                         !state3 && !state1 && state2 && !enemyManagerInterface.GetEnemyBoss[0].grenadeNumber.Equals(index))
                     {
                         if (grenadeSphereList[index].grenadeType.Equals(1)) // Poison
@@ -521,7 +521,7 @@ namespace Infected
                         weaponManagerInterface.GetShrapnel[j] != null
                         && !state1 && !state3)
                     {
-                        if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()))
+                        if (weaponManagerInterface.GetShrapnel[j].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()))
                         {
                             enemyManagerInterface.GetEnemyBoss[0].Injure(weaponManagerInterface.GetShrapnel[j].damage / numberOfPlayers);
                             { weaponManagerInterface.GetShrapnel.RemoveAt(j--); goto nextShrapnel; }

@@ -115,7 +115,7 @@ namespace Infected
                 {
                     weaponShop.playerShopping[i] = false;
                     playerManagerInterface.GetPlayers[i].busy = false;
-                    if (quiz.done && playerManagerInterface.GetPlayers[i].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingSphere()) && !gameWon)
+                    if (quiz.done && playerManagerInterface.GetPlayers[i].getBoundingSphere().Intersects(enemyManagerInterface.GetEnemyBoss[0].getBoundingBox()) && !gameWon)
                     {
                         weaponShop.playerShopping[i] = true;
                         playerManagerInterface.GetPlayers[i].busy = true;

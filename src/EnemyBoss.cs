@@ -998,7 +998,7 @@ namespace Infected
             }
         }
 
-        public BoundingBox getBoundingSphere()
+        public BoundingBox getBoundingBox()
         {
             bossBox.Min = new Vector3(position.X - boundingMinus * sizeBonus, position.Y - 7, -5);
             bossBox.Max = new Vector3(position.X + boundingPlus * sizeBonus, position.Y + boundingPlusY * sizeBonus, 5);

@@ -316,7 +316,7 @@ namespace Infected
                     speed = friendlySpeed;
                 }
             }
-            else if (!bac.getBoundingSphere().Intersects(enemyBoss[0].getBoundingSphere()))
+            else if (!bac.getBoundingSphere().Intersects(enemyBoss[0].getBoundingBox()))
             {
                 bac.direction = Vector3.Normalize(enemyBoss[0].position + bossCenter - bac.position);
                 speed = friendlySpeed;
