@@ -466,7 +466,7 @@ namespace Infected
             #region nail effect
             if (gotSpikeballed)
             {
-                this.hitBySpikeBallTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+                this.hitBySpikeBallTimer += gameTime.ElapsedGameTime.Milliseconds;
                 if (hitBySpikeBallTimer > 250)
                 {
                     gotSpikeballed = false;
@@ -477,7 +477,7 @@ namespace Infected
             #region Grenade effect
             if (grenadeNumber < 2000)
             {
-                this.hitByGrenadeTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+                this.hitByGrenadeTimer += gameTime.ElapsedGameTime.Milliseconds;
                 if (hitByGrenadeTimer > 200)
                 {
                     this.grenadeNumber = 2001;
@@ -488,7 +488,7 @@ namespace Infected
             #region Tower effect
             if (this.towerNumber < 2000)
             {
-                this.hitByTowerTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+                this.hitByTowerTimer += gameTime.ElapsedGameTime.Milliseconds;
                 if (hitByTowerTimer > 500)
                 {
                     this.towerNumber = 2001;
@@ -499,7 +499,7 @@ namespace Infected
             #region Bullet effect
             if (this.bulletNumber < 2000)
             {
-                this.hitByBulletTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+                this.hitByBulletTimer += gameTime.ElapsedGameTime.Milliseconds;
                 if (hitByBulletTimer > 200)
                 {
                     this.bulletNumber = 2001;
@@ -510,7 +510,7 @@ namespace Infected
             #region Electric Bolt effect
             if (this.electricBoltNumber < 2000)
             {
-                this.hitByElectricBoltTimer += (float)gameTime.ElapsedGameTime.Milliseconds;
+                this.hitByElectricBoltTimer += gameTime.ElapsedGameTime.Milliseconds;
                 if (hitByElectricBoltTimer > 500)
                 {
                     this.electricBoltNumber = 2001;

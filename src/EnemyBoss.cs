@@ -467,8 +467,8 @@ namespace Infected
                     else if (bossType == 9)
                     {
                         enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, target, 1.5f, spitDamage, false);
-                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0,(float) 0.5, 0)), 1.5f, spitDamage, false);
-                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0, (float) -0.5, 0)), 1.5f, spitDamage, false);
+                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0, 0.5f, 0)), 1.5f, spitDamage, false);
+                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0, -0.5f, 0)), 1.5f, spitDamage, false);
                     }
 
                     else if (bossType == 10)

@@ -72,7 +72,7 @@ namespace Infected
             textureSmoke1 = game.Content.Load<Texture2D>("Textures/smoke1");
             textureSmoke2 = game.Content.Load<Texture2D>("Textures/smoke2");
             textureGas1 = game.Content.Load<Texture2D>("Textures/poison_gas1");
-            textureGas2 = game.Content.Load<Texture2D>("Textures/poison_gas2"); ;
+            textureGas2 = game.Content.Load<Texture2D>("Textures/poison_gas2");
             textureGetHit1 = game.Content.Load<Texture2D>("Textures/gethit");
             textureGetHit2 = game.Content.Load<Texture2D>("Textures/gethit2");
             textureBacteriaLightning1 = game.Content.Load<Texture2D>("Textures/bacteria_lightning");
