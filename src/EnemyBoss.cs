@@ -467,8 +467,8 @@ namespace Infected
                     else if (bossType == 9)
                     {
                         enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, target, 1.5f, spitDamage, false);
-                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0,(float) 0.5, 0)), 1.5f, spitDamage, false);
-                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0, (float) -0.5, 0)), 1.5f, spitDamage, false);
+                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0, 0.5f, 0)), 1.5f, spitDamage, false);
+                        enemyManagerInterface.GetEnemyManager.AddSpit(position + spitVector, Vector3.Normalize(target + new Vector3(0, -0.5f, 0)), 1.5f, spitDamage, false);
                     }
 
                     else if (bossType == 10)
@@ -998,7 +998,7 @@ namespace Infected
             }
         }
 
-        public BoundingBox getBoundingSphere()
+        public BoundingBox getBoundingBox()
         {
             bossBox.Min = new Vector3(position.X - boundingMinus * sizeBonus, position.Y - 7, -5);
             bossBox.Max = new Vector3(position.X + boundingPlus * sizeBonus, position.Y + boundingPlusY * sizeBonus, 5);
