@@ -64,20 +64,20 @@ namespace Infected
             soundInterface          = (         SoundInterface)Game.Services.GetService(typeof(SoundInterface));
             cameraInterface         = (        CameraInterface)Game.Services.GetService(typeof(  CameraInterface));
 
-            symbols                 = new Symbols((Game)Game);
+            symbols                 = new Symbols(Game);
 
             // Create other abilities
-            pa1                     = new PlayerAbilities((Game)Game);
-            pa2                     = new PlayerAbilities((Game)Game);
-            pa3                     = new PlayerAbilities((Game)Game);
-            pa4                     = new PlayerAbilities((Game)Game);
+            pa1                     = new PlayerAbilities(Game);
+            pa2                     = new PlayerAbilities(Game);
+            pa3                     = new PlayerAbilities(Game);
+            pa4                     = new PlayerAbilities(Game);
             playerList              = new List<Player>();
 
             // Create new player objects
-            player1                 = new Player((Game)Game, player1StartWeapon, 1, "Player 1", cameraInterface.GetCamera);
-            player2                 = new Player((Game)Game, player2StartWeapon, 2, "Player 2", cameraInterface.GetCamera);
-            player3                 = new Player((Game)Game, player3StartWeapon, 3, "Player 3", cameraInterface.GetCamera);
-            player4                 = new Player((Game)Game, player4StartWeapon, 4, "Player 4", cameraInterface.GetCamera);
+            player1                 = new Player(Game, player1StartWeapon, 1, "Player 1", cameraInterface.GetCamera);
+            player2                 = new Player(Game, player2StartWeapon, 2, "Player 2", cameraInterface.GetCamera);
+            player3                 = new Player(Game, player3StartWeapon, 3, "Player 3", cameraInterface.GetCamera);
+            player4                 = new Player(Game, player4StartWeapon, 4, "Player 4", cameraInterface.GetCamera);
 
             // Add players to the player list
             playerList.Add(player1);
