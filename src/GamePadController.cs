@@ -16,7 +16,7 @@ namespace Infected
         public EnemyManagerInterface enemyManagerInterface;
         PlayerIndex playerIndex;
         Player player;
-        Microsoft.Xna.Framework.Game game;
+        Game game;
         PlayerAbilities pa;
         Vector3 direction = new Vector3(0, 0, 0);
         Vector3 shootPos = new Vector3(0, 3, 0);
@@ -30,7 +30,7 @@ namespace Infected
         Vector2 rightStick;
         Vector2 leftStick;
 
-        public GamePadController(PlayerIndex playerIndex, Player player, Microsoft.Xna.Framework.Game game, PlayerAbilities pa)
+        public GamePadController(PlayerIndex playerIndex, Player player, Game game, PlayerAbilities pa)
         {
             this.cameraInterface = (CameraInterface)game.Services.GetService(typeof(CameraInterface));
             this.playerManagerInterface = (PlayerManagerInterface)game.Services.GetService(typeof(PlayerManagerInterface));

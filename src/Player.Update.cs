@@ -868,37 +868,37 @@ namespace Infected
             {
                 vibrationTimer += gameTime.ElapsedGameTime.Milliseconds;
                 if (vibrateIndex == 1)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.One, 1, 1); }
+                { GamePad.SetVibration(PlayerIndex.One, 1, 1); }
                 else if (vibrateIndex == 2)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Two, 1, 1); }
+                { GamePad.SetVibration(PlayerIndex.Two, 1, 1); }
                 else if (vibrateIndex == 3)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Three, 1, 1); }
+                { GamePad.SetVibration(PlayerIndex.Three, 1, 1); }
                 else if (vibrateIndex == 4)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Four, 1, 1); }
+                { GamePad.SetVibration(PlayerIndex.Four, 1, 1); }
                 if (vibrationTimer > vibrationDuration)
                 {
                     vibration = false;
                     vibrationTimer = 0;
                     if (vibrateIndex == 1)
-                    { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.One, 0, 0); }
+                    { GamePad.SetVibration(PlayerIndex.One, 0, 0); }
                     else if (vibrateIndex == 2)
-                    { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Two, 0, 0); }
+                    { GamePad.SetVibration(PlayerIndex.Two, 0, 0); }
                     else if (vibrateIndex == 3)
-                    { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Three, 0, 0); }
+                    { GamePad.SetVibration(PlayerIndex.Three, 0, 0); }
                     else if (vibrateIndex == 4)
-                    { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Four, 0, 0); }
+                    { GamePad.SetVibration(PlayerIndex.Four, 0, 0); }
                 }
             }
             else
             {
                 if (vibrateIndex == 1)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.One, 0, 0); }
+                { GamePad.SetVibration(PlayerIndex.One, 0, 0); }
                 else if (vibrateIndex == 2)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Two, 0, 0); }
+                { GamePad.SetVibration(PlayerIndex.Two, 0, 0); }
                 else if (vibrateIndex == 3)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Three, 0, 0); }
+                { GamePad.SetVibration(PlayerIndex.Three, 0, 0); }
                 else if (vibrateIndex == 4)
-                { Microsoft.Xna.Framework.Input.GamePad.SetVibration(PlayerIndex.Four, 0, 0); }
+                { GamePad.SetVibration(PlayerIndex.Four, 0, 0); }
             }
             if (hitByBossCharge)
             {

@@ -1,6 +1,7 @@
 namespace Infected
 {
     using System;
+    using System.Collections.Generic;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using SkinnedModel;
@@ -34,9 +35,9 @@ namespace Infected
         Vector3 diffColor = new Vector3(.8f);
         Vector3 specColor = new Vector3(.3f);
         Vector3 pointPos = new Vector3(10f);
-        public System.Collections.Generic.List<TowerObject> towers = new System.Collections.Generic.List<TowerObject>();
+        public List<TowerObject> towers = new List<TowerObject>();
 
-        public PlayerTower(Microsoft.Xna.Framework.Game game, WeaponManager we, Vector3 position, int direction, int towertype, int lifeTime, int playerNumber, int poisonDamage, int damage)
+        public PlayerTower(Game game, WeaponManager we, Vector3 position, int direction, int towertype, int lifeTime, int playerNumber, int poisonDamage, int damage)
         {
             this.position = position;
             this.position.Y += 2f;
@@ -85,7 +86,7 @@ namespace Infected
             this.towersphere.Center = this.position;
         }
 
-        public PlayerTower(Microsoft.Xna.Framework.Game game, WeaponManager we, int towertype, Camera camera)
+        public PlayerTower(Game game, WeaponManager we, int towertype, Camera camera)
         {
             this.towertype = towertype;
             this.we = we;
