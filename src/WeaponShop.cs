@@ -229,19 +229,19 @@ namespace Infected
 
             buttonAPos = alt1pos;
             buttonAPos.X -= buttonASmall.Width * 1.5f;
-            buttonAPos.Y -= (int)(buttonASmall.Height / 2);
+            buttonAPos.Y -= buttonASmall.Height / 2;
 
             buttonBPos = alt2pos;
             buttonBPos.X -= buttonBSmall.Width * 1.5f;
-            buttonBPos.Y -= (int)(buttonBSmall.Height / 2);
+            buttonBPos.Y -= buttonBSmall.Height / 2;
             
             buttonXPos = alt3pos;
             buttonXPos.X -= buttonXSmall.Width * 1.5f;
-            buttonXPos.Y -= (int)(buttonXSmall.Height / 2);
+            buttonXPos.Y -= buttonXSmall.Height / 2;
             
             buttonYPos = alt4pos;
             buttonYPos.X -= buttonYSmall.Width * 1.5f;
-            buttonYPos.Y -= (int)(buttonYSmall.Height / 2);
+            buttonYPos.Y -= buttonYSmall.Height / 2;
 
 
             weapon1pos = buttonAPos;
