@@ -225,8 +225,6 @@ namespace Infected
             }
 
 
-            int player = enemyManagerInterface.GetEnemyBoss.Count;
-
             buttonAPos = alt1pos;
             buttonAPos.X -= buttonASmall.Width * 1.5f;
             buttonAPos.Y -= buttonASmall.Height / 2;
