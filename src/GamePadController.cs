@@ -356,22 +356,22 @@ namespace Infected
                                 {                               
                                     if (player.stunammo == false && player.poisonammo == false && player.piercingammo == false)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage, 4, 2); 
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage, 4, Values.RADIATION_BULLET); 
                                         soundInterface.GetSounds.radiationShot.Play(soundInterface.GetSounds.soundEffectVolume, 0.0f, 0.0f);
                                     }
                                     else if (player.stunammo == true)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3,4, 3); 
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3,4, Values.ELECTRIC_BULLET); 
                                         soundInterface.GetSounds.stunAmmo.Play(soundInterface.GetSounds.soundEffectVolume*0.4f, 0.0f, 0.0f);
                                     }
                                     else if (player.poisonammo == true)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 3, 1); 
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 3, Values.POISON_BULLET); 
                                         soundInterface.GetSounds.poisonAmmo.Play(soundInterface.GetSounds.soundEffectVolume*0.4f, 0.0f, 0.0f); 
                                     }
                                     else if (player.piercingammo == true)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 4, 4);
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 4, Values.PHYSICAL_BULLET);
                                         soundInterface.GetSounds.piercingAmmo.Play(soundInterface.GetSounds.soundEffectVolume * 0.4f, 0.0f, 0.0f);
                                     }
                                 }                              
