@@ -106,8 +106,8 @@ namespace Infected
                     }
                     foreach (ModelMesh mesh in weaponManagerInterface.GetWeaponManager.leftDef.Meshes)
                     {
-                        int b_r_hand = skinningData.BoneIndices["bn_l_glove01"];
-                        Matrix world = Matrix.CreateScale(weaponScale) * Matrix.CreateTranslation(0f, 0f, 13f) * Matrix.CreateRotationZ(1.57f) * worldTransform[b_r_hand];
+                        int b_l_hand = skinningData.BoneIndices["bn_l_glove01"];
+                        Matrix world = Matrix.CreateScale(weaponScale) * Matrix.CreateTranslation(0f, 0f, 13f) * Matrix.CreateRotationZ(1.57f) * worldTransform[b_l_hand];
                         foreach (Effect effect in mesh.Effects)
                         {
                             effect.Parameters["World"].SetValue(world);
