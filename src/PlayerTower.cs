@@ -280,13 +280,13 @@ namespace Infected
             }
         }
 
-        public void ActivateTower(Vector3 position, int shootingDirection, int lifetime, int playerNumber, int poisonDamge, int damage)
+        public void ActivateTower(Vector3 position, int shootingDirection, int lifetime, int playerNumber, int poisonDamage, int damage)
         {
             for (int i = 0; i < towers.Count; i++)
             {
                 if (!towers[i].active)
                 {
-                    towers[i].Activate(position, shootingDirection, lifetime, playerNumber, poisonDamge, damage);
+                    towers[i].Activate(position, shootingDirection, lifetime, playerNumber, poisonDamage, damage);
                     break;
                 }
             }
