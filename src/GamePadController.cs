@@ -24,7 +24,7 @@ namespace Infected
         float angle;
         float rightStickX, rightStickY, leftStickX, leftStickY;
         float gt;
-        float ability;
+        float towerBuildTimer;
         float leftAngle;
         bool justBuilt;
         Vector2 rightStick;
@@ -236,7 +236,7 @@ namespace Infected
                 {
                     if (justBuilt == false && player.inAir == false && player.busy == false && player.hitByBossCharge == false && player.stunned == false)
                     {
-                        if (player.abilityList.Count > player.currentAbility && ability < 5000)
+                        if (player.abilityList.Count > player.currentAbility && towerBuildTimer < 5000)
                         {
                             if (player.abilityList[player.currentAbility].Equals("melee tower") || player.abilityList[player.currentAbility].Equals("poison tower") || player.abilityList[player.currentAbility].Equals("stun tower") || player.abilityList[player.currentAbility].Equals("splash tower"))
                             {
@@ -244,11 +244,11 @@ namespace Infected
                                 {
                                     player.abilityID = 2;
                                     player.ability = true;
-                                    ability += gameTime.ElapsedGameTime.Milliseconds;
+                                    towerBuildTimer += gameTime.ElapsedGameTime.Milliseconds;
 
-                                    player.towerLoadingValue = ability / player.buildingTowerTime;
+                                    player.towerLoadingValue = towerBuildTimer / player.buildingTowerTime;
 
-                                    if (ability > player.buildingTowerTime)
+                                    if (towerBuildTimer > player.buildingTowerTime)
                                     {
                                         pa.Use(player, playerManagerInterface.GetPlayerManager, weaponManagerInterface.GetWeaponManager);
                                         player.ability = false;
@@ -275,7 +275,7 @@ namespace Infected
                         {
                             if (player.abilityList[player.currentAbility].Equals("melee tower") || player.abilityList[player.currentAbility].Equals("poison tower") || player.abilityList[player.currentAbility].Equals("stun tower") || player.abilityList[player.currentAbility].Equals("splash tower"))
                             {
-                                ability = 0;
+                                towerBuildTimer = 0;
                                 player.ability = false;
                                 player.playinganimation = false;
                                 player.towerLoadingValue = 0;
