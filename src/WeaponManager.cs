@@ -17,7 +17,7 @@ namespace Infected
         Texture2D poisonBullet;
         Texture2D piercingBullet;
 
-        Model bulletNeedle;
+        Model grenadeModel;
 
         Game game;
 
@@ -96,7 +96,7 @@ namespace Infected
             
             cameraInterface = (CameraInterface)Game.Services.GetService(typeof(CameraInterface));
 
-            bulletNeedle = Game.Content.Load<Model>("Models/grenade");
+            grenadeModel = Game.Content.Load<Model>("Models/grenade");
             bulletTexture = Game.Content.Load<Texture2D>("Textures/radiation_bullet");
             stunBullet = Game.Content.Load<Texture2D>("Textures/bullets_stun");
             poisonBullet = Game.Content.Load<Texture2D>("Textures/bullets_poison");
@@ -154,7 +154,7 @@ namespace Infected
             // Create grenades
             for (int i = 0; i < 40; i++)
             {
-                grenades.Add(new WeaponGrenade(bulletNeedle));
+                grenades.Add(new WeaponGrenade(grenadeModel));
             }
 
             // Add players to the bullets
@@ -400,7 +400,7 @@ namespace Infected
             int poisonDamage, int damage)
         {
             // Shrapnel lives in its list until the collision code removes it from there.
-            WeaponGrenade piece = new WeaponGrenade(bulletNeedle);
+            WeaponGrenade piece = new WeaponGrenade(grenadeModel);
             piece.Activate(position, direction, playerNumber, weapon, grenadeType, poisonDamage, damage);
             shrapnel.Add(piece);
         }//AddShrapnel
