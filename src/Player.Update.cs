@@ -827,15 +827,15 @@ namespace Infected
             splashTowerDamage = abilityDamage/2;
             if (bossGotHitWithPBullet)
             {
-                hitBossWithPBullet += gameTime.ElapsedGameTime.Milliseconds;
-                if (hitBossWithPBullet > 500)
+                hitBossWithPBulletTimer += gameTime.ElapsedGameTime.Milliseconds;
+                if (hitBossWithPBulletTimer > 500)
                 {
                     bossGotHitWithPBullet = false;
-                    hitBossWithPBullet = 0;
+                    hitBossWithPBulletTimer = 0;
                 }
             }
             else
-            { hitBossWithPBullet = 0; }
+            { hitBossWithPBulletTimer = 0; }
             if (jolt)
             {
                 joltTimer += gameTime.ElapsedGameTime.Milliseconds;

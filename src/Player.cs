@@ -231,7 +231,7 @@ namespace Infected
         public float sQuestXpRewardTimer;
         public float fallingTimerForDoubleJump;
         public float speedBonus;
-        public float hitBossWithPBullet;
+        public float hitBossWithPBulletTimer;
 
         public float nukeDelay;
 
