@@ -16,7 +16,7 @@ namespace Infected
         public EnemyManagerInterface enemyManagerInterface;
         PlayerIndex playerIndex;
         Player player;
-        Microsoft.Xna.Framework.Game game;
+        Game game;
         PlayerAbilities pa;
         Vector3 direction = new Vector3(0, 0, 0);
         Vector3 shootPos = new Vector3(0, 3, 0);
@@ -24,13 +24,13 @@ namespace Infected
         float angle;
         float rightStickX, rightStickY, leftStickX, leftStickY;
         float gt;
-        float ability;
+        float towerBuildTimer;
         float leftAngle;
         bool justBuilt;
         Vector2 rightStick;
         Vector2 leftStick;
 
-        public GamePadController(PlayerIndex playerIndex, Player player, Microsoft.Xna.Framework.Game game, PlayerAbilities pa)
+        public GamePadController(PlayerIndex playerIndex, Player player, Game game, PlayerAbilities pa)
         {
             this.cameraInterface = (CameraInterface)game.Services.GetService(typeof(CameraInterface));
             this.playerManagerInterface = (PlayerManagerInterface)game.Services.GetService(typeof(PlayerManagerInterface));
@@ -236,7 +236,7 @@ namespace Infected
                 {
                     if (justBuilt == false && player.inAir == false && player.busy == false && player.hitByBossCharge == false && player.stunned == false)
                     {
-                        if (player.abilityList.Count > player.currentAbility && ability < 5000)
+                        if (player.abilityList.Count > player.currentAbility && towerBuildTimer < 5000)
                         {
                             if (player.abilityList[player.currentAbility].Equals("melee tower") || player.abilityList[player.currentAbility].Equals("poison tower") || player.abilityList[player.currentAbility].Equals("stun tower") || player.abilityList[player.currentAbility].Equals("splash tower"))
                             {
@@ -244,11 +244,11 @@ namespace Infected
                                 {
                                     player.abilityID = 2;
                                     player.ability = true;
-                                    ability += gameTime.ElapsedGameTime.Milliseconds;
+                                    towerBuildTimer += gameTime.ElapsedGameTime.Milliseconds;
 
-                                    player.towerLoadingValue = ability / player.buildingTowerTime;
+                                    player.towerLoadingValue = towerBuildTimer / player.buildingTowerTime;
 
-                                    if (ability > player.buildingTowerTime)
+                                    if (towerBuildTimer > player.buildingTowerTime)
                                     {
                                         pa.Use(player, playerManagerInterface.GetPlayerManager, weaponManagerInterface.GetWeaponManager);
                                         player.ability = false;
@@ -275,7 +275,7 @@ namespace Infected
                         {
                             if (player.abilityList[player.currentAbility].Equals("melee tower") || player.abilityList[player.currentAbility].Equals("poison tower") || player.abilityList[player.currentAbility].Equals("stun tower") || player.abilityList[player.currentAbility].Equals("splash tower"))
                             {
-                                ability = 0;
+                                towerBuildTimer = 0;
                                 player.ability = false;
                                 player.playinganimation = false;
                                 player.towerLoadingValue = 0;
@@ -356,22 +356,22 @@ namespace Infected
                                 {                               
                                     if (player.stunammo == false && player.poisonammo == false && player.piercingammo == false)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage, 4, 2); 
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage, 4, Values.RADIATION_BULLET); 
                                         soundInterface.GetSounds.radiationShot.Play(soundInterface.GetSounds.soundEffectVolume, 0.0f, 0.0f);
                                     }
                                     else if (player.stunammo == true)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3,4, 3); 
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3,4, Values.ELECTRIC_BULLET); 
                                         soundInterface.GetSounds.stunAmmo.Play(soundInterface.GetSounds.soundEffectVolume*0.4f, 0.0f, 0.0f);
                                     }
                                     else if (player.poisonammo == true)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 3, 1); 
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 3, Values.POISON_BULLET); 
                                         soundInterface.GetSounds.poisonAmmo.Play(soundInterface.GetSounds.soundEffectVolume*0.4f, 0.0f, 0.0f); 
                                     }
                                     else if (player.piercingammo == true)
                                     {
-                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 4, 4);
+                                        weaponManagerInterface.GetWeaponManager.AddBullet(player.position + shootPos + (direction * 10 * player.sizeBonus), direction, 3f, (((int)playerIndex) + 1), player.rangedDamage+3, 4, Values.PHYSICAL_BULLET);
                                         soundInterface.GetSounds.piercingAmmo.Play(soundInterface.GetSounds.soundEffectVolume * 0.4f, 0.0f, 0.0f);
                                     }
                                 }                              
